@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using I2.Loc;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// A world chest that grants gems, random loot or a fixed item list, optionally locked behind a key

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Gives one weighted random item, then waits secondsBetweenCollectible (14400 s = 4 h) before it

@@ -1,4 +1,3 @@
-using DarkArtsStudios.SaveSystem;
 using UnityEngine;
 
 public class DoubleXP : BaseIAPBuff

@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DatabaseControl;
 using DG.Tweening;
 using I2.Loc;
 using TMPro;
-using Unity.Notifications.Android;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
@@ -329,7 +327,7 @@ public class GuiManager : MonoBehaviour
     {
         // AddItems returns false when not everything fits; in that case nothing is removed from
         // the loot panel.
-        bool isAddingItemSuccessful = GameManager.instance.inventoryManager.AddItems(lootSelectItems);
+        bool isAddingItemSuccessful = GameManager.instance.inventoryManager.AddItems(lootSelectItems, 0);
         if (isAddingItemSuccessful == true)
         {
             AudioManager.instance.UiItemPositionChange();

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using System;
 using System.Security.Cryptography;
 using System.Collections.Generic;
-using Doozy.Engine;
 
 public static class SaveManager
 {
