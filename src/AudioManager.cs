@@ -349,7 +349,7 @@ public class AudioManager : MonoBehaviour
 		if (playerPosition == "left")
 		{
 			playerAudioSource = player1HurtSource;
-			if (sex == Stat.Sex.Male)
+			if (sex == Stat.Sex.MALE)
 			{
 				playerAudioSource.PlayOneShot(player1Hurts[UnityEngine.Random.Range(0, player1Hurts.Length)]);
 			}
@@ -361,7 +361,7 @@ public class AudioManager : MonoBehaviour
 		else
 		{
 			playerAudioSource = player2HurtSource;
-			if (sex == Stat.Sex.Male)
+			if (sex == Stat.Sex.MALE)
 			{
 				playerAudioSource.PlayOneShot(player2Hurts[UnityEngine.Random.Range(0, player2Hurts.Length)]);
 			}
@@ -376,7 +376,7 @@ public class AudioManager : MonoBehaviour
 	{
 		// Death sounds go through the first player's attack source as one-shots, so they layer
 		// over, rather than stop, whatever is playing there.
-		if (sex == Stat.Sex.Male)
+		if (sex == Stat.Sex.MALE)
 		{
 			player1AttackSource.PlayOneShot(playerDieClips[UnityEngine.Random.Range(0, playerDieClips.Length)]);
 		}

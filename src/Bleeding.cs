@@ -33,7 +33,7 @@ public class Bleeding : BaseStatusEffect {
             }
 
             if (baseEnemy != null && damageAmount != 0) {
-                baseEnemy.Hurt(damageAmount);
+                baseEnemy.Hurt(damageAmount, null);
             }
 
             lastDamageTime = Time.time;

@@ -184,7 +184,7 @@ public class DeathTrap : MonoBehaviour {
             var damage = maxHealth * (damagePercentage / 4f / 100);
 
             // Hurt it!
-            other.transform.GetComponent<BaseEnemy>().Hurt(damage);
+            other.transform.GetComponent<BaseEnemy>().Hurt(damage, null);
         }
     }
 }

@@ -20,7 +20,7 @@ public class ForgeResult : MonoBehaviour, IPointerClickHandler {
         var itemInfoPositionOffset2 = new Vector2(itemInfoPositionOffset.x + offsetX, itemInfoPositionOffset.y);
 
         GuiManager.instance.ShowItemInfo(item, itemInfoPositionOffset2,
-            ItemInfoPopupUi.ClickSource.ForgeResult);
+            ItemInfoPopupUi.ClickSource.ForgeResult, -1);
     }
 
     public void SetItem(Item _itemToSet) {

@@ -3121,7 +3121,7 @@ public class GameManager : MonoBehaviour {
     }
     
     public void UpdateAvatars() {
-        if (leftPlayerManager.stat.sex == Sex.MALE) {
+        if (leftPlayerManager.stat.sex == Stat.Sex.MALE) {
             hero1AvatarImage.sprite = avatarSpriteArrayMale[leftPlayerManager.stat.avatarIndex];
             hero1AvatarImageAbility.sprite = avatarSpriteArrayMale[leftPlayerManager.stat.avatarIndex];
         }
@@ -3129,7 +3129,7 @@ public class GameManager : MonoBehaviour {
             hero1AvatarImage.sprite = avatarSpriteArrayFemale[leftPlayerManager.stat.avatarIndex];
             hero1AvatarImageAbility.sprite = avatarSpriteArrayFemale[leftPlayerManager.stat.avatarIndex];
         }
-        if (rightPlayerManager.stat.sex == Sex.MALE) {
+        if (rightPlayerManager.stat.sex == Stat.Sex.MALE) {
             hero2AvatarImage.sprite = avatarSpriteArrayMale[rightPlayerManager.stat.avatarIndex];
             hero2AvatarImageAbility.sprite = avatarSpriteArrayMale[rightPlayerManager.stat.avatarIndex];
         }

@@ -20,7 +20,7 @@ public class IAPElementUi : MonoBehaviour {
     public void UpdateState() {
         nameText.text = iapElement.name;
 
-        if (iapElement.type == IAPElement.TYPE.IAP) {
+        if (iapElement.type == IAPElement.TYPE.GEM) {
             buttonText.text = iapElement.localizedPriceString;
         }
         else {
@@ -124,7 +124,7 @@ public class IAPElementUi : MonoBehaviour {
                     Analytics.CustomEvent("IAPBuyItem", new Dictionary<string, object> { { "itemId", iapElement.id } });
                     // Gems are charged and buyCount raised only if AddItems succeeds. A refused
                     // add costs nothing.
-                    if (GameManager.instance.inventoryManager.AddItems(iapElement.items)) {
+                    if (GameManager.instance.inventoryManager.AddItems(iapElement.items, 0)) {
                         GameManager.instance.RemoveGems(iapElement.price);
                         iapElement.buyCount++;
                     }

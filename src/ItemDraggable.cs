@@ -175,7 +175,7 @@ public class ItemDraggable : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
             {
                 // Moves the chest's full count of this item id into the inventory, without a
                 // toast. The chest slot is cleared only after the inventory accepts it.
-                bool success = GameManager.instance.inventoryManager.AddItem(item, showToast: false, StorageChestManager.instance.storage.GetItemCount(item.id));
+                bool success = GameManager.instance.inventoryManager.AddItem(item, chatMessage: false, StorageChestManager.instance.storage.GetItemCount(item.id));
 
                 if (success)
                 { 

@@ -36,7 +36,7 @@ public class Poisoned : BaseStatusEffect {
             }
 
             if (baseEnemy != null && damageAmount != 0) {
-                baseEnemy.Hurt(damageAmount);
+                baseEnemy.Hurt(damageAmount, null);
             }
 
             lastDamageTime = Time.time;

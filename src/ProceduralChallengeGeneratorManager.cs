@@ -63,7 +63,7 @@ public class ProceduralChallengeGeneratorManager : MonoBehaviour
 		}
     }
 
-    private void OnPostProcess(DungeonGenerator generator)
+    private void OnPostProcess(DunGen.DungeonGenerator generator)
     {
     	SpawnEnemies(generator);
     }
@@ -91,7 +91,7 @@ public class ProceduralChallengeGeneratorManager : MonoBehaviour
         GameManager.instance.AddChatLine("Pit ID:" + runtimeDungeon.Generator.ChosenSeed);
     }
 
-	private void OnDungeonGenerationStatusChanged(DungeonGenerator generator, GenerationStatus status)
+	private void OnDungeonGenerationStatusChanged(DunGen.DungeonGenerator generator, GenerationStatus status)
     {
     	// Every other status is ignored.
     	if(status == GenerationStatus.Complete)
@@ -216,7 +216,7 @@ public class ProceduralChallengeGeneratorManager : MonoBehaviour
     	return chestEndRarity;
     }
 
-    private void SpawnEnemies(DungeonGenerator generator)
+    private void SpawnEnemies(DunGen.DungeonGenerator generator)
     {
     	// The spawn points are shuffled with the generator's seeded stream, so placement follows
     	// the dungeon seed.
@@ -271,7 +271,7 @@ public class ProceduralChallengeGeneratorManager : MonoBehaviour
     /// Spawns one random regular enemy per point and leaves it inactive for the boss to switch on
     /// later. An empty list of points gives an empty list.
     /// </summary>
-    private List<GameObject> SpawnAddons(List<MiniBossAddonSpawnPoint> addonPoints, DungeonGenerator generator)
+    private List<GameObject> SpawnAddons(List<MiniBossAddonSpawnPoint> addonPoints, DunGen.DungeonGenerator generator)
     {
     	List<GameObject> addons = new List<GameObject>();
     	
@@ -291,7 +291,7 @@ public class ProceduralChallengeGeneratorManager : MonoBehaviour
     /// <summary>
     /// The enemy is parented to the spawn point's parent, so it sits under the same tile.
     /// </summary>
-    private BaseEnemy SpawnEnemy(GameObject enemyPrefab, Transform enemySpawnPoint, DungeonGenerator generator, EnemyData enemyData)
+    private BaseEnemy SpawnEnemy(GameObject enemyPrefab, Transform enemySpawnPoint, DunGen.DungeonGenerator generator, EnemyData enemyData)
     {
     	GameObject enemyObject = Instantiate(enemyPrefab, enemySpawnPoint.parent) as GameObject;
         enemyObject.transform.position = enemySpawnPoint.transform.position;

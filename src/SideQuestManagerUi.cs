@@ -233,7 +233,7 @@ public class SideQuestManagerUi : MonoBehaviour
                 // Goal items are taken out of the inventory before the rewards are added.
                 foreach (SideQuestGoal sideQuestGoal in selectedSideQuest.goals)
                 {
-                    if (sideQuestGoal.sideQuestGoalType == SideQuestGoal.SideQuestGoalType.ITEM)
+                    if (sideQuestGoal.sideQuestGoalType == SideQuestGoal.SideQuestGoalType.COLLECT_ITEM)
                     {
                         GameManager.instance.inventoryManager.RemoveItemById(sideQuestGoal.itemIdToCollect, sideQuestGoal.itemAmountToCollect);
                     }

@@ -283,10 +283,22 @@ public abstract class Skill
         DoRun();
     }
 
-    protected abstract void DoRun();
+    /// <summary>
+    /// Data-only skills do nothing when run.
+    /// </summary>
+    protected virtual void DoRun()
+    {
+    }
 
-    public abstract float GetDamage();
-    public abstract float GetDamageModifier(float baseDamage);
+    public virtual float GetDamage()
+    {
+        return 0;
+    }
+
+    public virtual float GetDamageModifier(float baseDamage)
+    {
+        return baseDamage;
+    }
 
     /// <summary>
     /// By default the stats pass through unchanged.
