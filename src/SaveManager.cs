@@ -432,7 +432,7 @@ public static class SaveManager
 
         if (forceCurrentLevel) {
             SceneManager.LoadScene(SceneManager.GetActiveScene().name);
-        } else if (loadedGame.currentLevelName == "") {
+        } else if (string.IsNullOrEmpty(loadedGame.currentLevelName)) {
             SceneManager.LoadScene("level1");
         } else {
             SceneManager.LoadScene(loadedGame.currentLevelName);

@@ -145,7 +145,16 @@ namespace DG.Tweening
                     continue;
                 }
                 float dt = tween.isIndependentUpdate ? UnityEngine.Time.unscaledDeltaTime : UnityEngine.Time.deltaTime;
-                tween.Goto(tween.elapsed + dt);
+                try
+                {
+                    tween.Goto(tween.elapsed + dt);
+                }
+                catch (System.Exception e)
+                {
+                    // As DOTween's safe mode does, a failing callback is logged and its tween ends.
+                    UnityEngine.Debug.LogWarning(e);
+                    tween.completed = true;
+                }
                 if (tween.completed)
                 {
                     tween.DoKill();

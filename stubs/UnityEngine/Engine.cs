@@ -39,7 +39,7 @@ namespace UnityEngine
 
         internal static bool IsRegistered(string name)
         {
-            return scenes.ContainsKey(name);
+            return name != null && scenes.ContainsKey(name);
         }
 
         /// <summary>Runs one frame of deltaTime unscaled seconds.</summary>
