@@ -1,7 +1,7 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Builds the first scene, mainMenu, as Unity would load it: the objects AudioManager and
@@ -19,12 +19,7 @@ public static class MainMenuScene
     {
         var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
 
-        var audio = new GameObject("AudioManager");
-        foreach (string source in audioSources)
-        {
-            Child(audio, source, typeof(AudioSource));
-        }
-        audio.AddComponent<AudioManager>();
+        BuildAudioManager();
 
         var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
         foreach (string name in new[] { "ButtonNew", "ButtonContinue", "ButtonExit", "TitleText", "AreYouSurePanel" })
@@ -44,28 +39,32 @@ public static class MainMenuScene
         MainMenuManager menu = canvas.AddComponent<MainMenuManager>();
         menu.leftPlayerDefaultStat = new Stat();
         menu.rightPlayerDefaultStat = new Stat();
-        // Each object reference the inspector holds becomes a child named after its field.
-        foreach (FieldInfo field in typeof(MainMenuManager).GetFields().Where(f => f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+        foreach (string star in new[] { "star1", "star2", "star3", "star4", "star5" })
         {
-            GameObject go = Child(canvas, field.Name, typeof(CanvasGroup));
-            if (field.FieldType == typeof(GameObject))
-            {
-                field.SetValue(menu, go);
-            }
-            else if (field.FieldType == typeof(RateStar))
-            {
-                RateStar star = go.AddComponent<RateStar>();
-                star.starAmount = int.Parse(field.Name.Substring(4));
-                star.starSelectedGo = Child(go, "Selected");
-                star.starNotSelectedGo = Child(go, "NotSelected");
-                star.mainMenuManager = menu;
-                field.SetValue(menu, star);
-            }
-            else
-            {
-                field.SetValue(menu, go.GetComponent(field.FieldType) ?? go.AddComponent(field.FieldType));
-            }
+            GameObject go = Child(canvas, star);
+            RateStar rateStar = go.AddComponent<RateStar>();
+            rateStar.starAmount = int.Parse(star.Substring(4));
+            typeof(MainMenuManager).GetField(star).SetValue(menu, rateStar);
         }
+        Inspector.Wire(menu);
+        foreach (RateStar star in Object.FindObjectsOfType<RateStar>())
+        {
+            Inspector.Wire(star);
+        }
+    }
+
+    /// <summary>
+    /// The AudioManager object with the AudioSource children it looks up by name; it lives on
+    /// through every scene.
+    /// </summary>
+    public static AudioManager BuildAudioManager()
+    {
+        var audio = new GameObject("AudioManager");
+        foreach (string source in audioSources)
+        {
+            Child(audio, source, typeof(AudioSource));
+        }
+        return audio.AddComponent<AudioManager>();
     }
 
     private static GameObject Child(GameObject parent, string name, params System.Type[] components)

@@ -28,6 +28,7 @@ public abstract class BasePlayerManager : MonoBehaviour
     protected float strikeEffectPositionShift;
     protected float strikeEffectRotationShift;
     public bool isCasting;
+    protected Coroutine regenManaCoroutine;
     public Skill lastUsedSkill;
     public Stat stat;
     public Dictionary<int, int> xpForLevel;
@@ -500,7 +501,7 @@ public abstract class BasePlayerManager : MonoBehaviour
     {
         gameManager.PlayerIsDead();
         skullImage.enabled = true;
-        gameManager.StopCoroutine(RegenMana());
+        gameManager.StopCoroutine(regenManaCoroutine);
         
         // The event name carries the active scene name, so each scene reports as its own event.
         Analytics.CustomEvent("PlayerDiedAt" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, new Dictionary<string, object>
@@ -524,7 +525,7 @@ public abstract class BasePlayerManager : MonoBehaviour
     {
         if (IsDead())
         {
-            gameManager.StartCoroutine(RegenMana());
+            regenManaCoroutine = gameManager.StartCoroutine(RegenMana());
             skullImage.enabled = false;
             stat.healthPoints = stat.maxHealthPoints / 3;
             stat.manaPoints = stat.maxManaPoints / 3;
@@ -554,7 +555,7 @@ public abstract class BasePlayerManager : MonoBehaviour
     /// </summary>
     public void Respawn()
     {
-        gameManager.StartCoroutine(RegenMana());
+        regenManaCoroutine = gameManager.StartCoroutine(RegenMana());
         skullImage.enabled = false;
         stat.healthPoints = stat.maxHealthPoints; 
         stat.manaPoints = stat.maxManaPoints;

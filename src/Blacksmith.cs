@@ -21,7 +21,7 @@ public class Blacksmith : BaseNpc
 
         // Dialogue rows 2 and 3 trigger actions, matched by the same keys as the talk rows.
         talkActions.Add(2, new TalkAction(gameManager, TalkAction.Type.TALK_BLACKSMITH_WHY_ARE_YOU_HERE, 0));
-        talkActions.Add(3, new TalkAction(gameManager, TalkAction.Type.GIVE_ARTIFACT_BLACKSMITH, 0));
+        talkActions.Add(3, new TalkAction(gameManager, TalkAction.Type.GIVE_ARTIFACT_BLACKSMITH, 0, 1));
         
         // Quests are taken from the global GameManager instance rather than the passed
         // gameManager, so that instance must exist with its quest manager before this runs.

@@ -1058,10 +1058,10 @@ public class GameManager : MonoBehaviour {
         characterSheetManager.UpdateItemImagesToAtlas();
 
         // stats
-        leftPlayerManager.stat.ApplyItemModifiers(characterSheetManager.itemsLeftPlayer);
-        rightPlayerManager.stat.ApplyItemModifiers(characterSheetManager.itemsRightPlayer);
         leftPlayerManager.stat.UpdateFromSave(saveFile.leftPlayerStat);
         rightPlayerManager.stat.UpdateFromSave(saveFile.rightPlayerStat);
+        leftPlayerManager.stat.ApplyItemModifiers(characterSheetManager.itemsLeftPlayer);
+        rightPlayerManager.stat.ApplyItemModifiers(characterSheetManager.itemsRightPlayer);
         
         leftPlayerManager.AfterLoad();
         rightPlayerManager.AfterLoad();
@@ -2584,8 +2584,8 @@ public class GameManager : MonoBehaviour {
     }
 
     public void NotePickedUp(int id) {
-        if (!foundNotes.Contains(id)) {
-            foundNotes.Insert(0, id);
+        if (!pickedUpNotes.Contains(id)) {
+            pickedUpNotes.Insert(0, id);
         }
     }
 

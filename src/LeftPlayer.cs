@@ -42,6 +42,6 @@ public class LeftPlayer : BasePlayerManager
 
         // Runs on the GameManager so mana regeneration is driven by that object rather than by
         // this component.
-        gameManager.StartCoroutine(RegenMana());
+        regenManaCoroutine = gameManager.StartCoroutine(RegenMana());
     }
 }

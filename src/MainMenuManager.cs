@@ -788,10 +788,10 @@ public class MainMenuManager : MonoBehaviour
     private bool CheckRatePanel()
     {
         // New save is exists and stars are ranked.
-        if (File.Exists(Application.persistentDataPath + "/savedGameV2.data"))
+        if (File.Exists(SaveManager.GetFullSavePath() + "/savedGameV2.data"))
         {
             SaveFile savedSaveFile =
-                JsonConvert.DeserializeObject<SaveFile>(File.ReadAllText(Application.persistentDataPath + "/savedGameV2.data"),
+                JsonConvert.DeserializeObject<SaveFile>(File.ReadAllText(SaveManager.GetFullSavePath() + "/savedGameV2.data"),
                 new StatusEffectConverter());
             
             SaveFileProfiles saveFileProfiles = SaveManager.GetSaveProfiles();

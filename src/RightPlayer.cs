@@ -37,6 +37,6 @@ public class RightPlayer : BasePlayerManager
 
         // Mana regeneration runs on gameManager, so it keeps going for as long as that object
         // does.
-        gameManager.StartCoroutine(RegenMana());
+        regenManaCoroutine = gameManager.StartCoroutine(RegenMana());
     }
 }

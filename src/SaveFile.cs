@@ -57,10 +57,6 @@ public class SaveFile
 
     // Vendors
     public BaseNpc.NpcData npcDataBlacksmith;
-    /// <summary>
-    /// Only the level 3 and level 9 guards and the blacksmith are written by the save routine, so
-    /// this field keeps whatever an earlier file held.
-    /// </summary>
     public BaseNpc.NpcData npcGuardAtLevel3;
     public BaseNpc.NpcData npcGuardAtLevel1;
     public BaseNpc.NpcData npcGuardAtLevel9;

@@ -47,6 +47,7 @@ public static class SaveManager
         saveFile.npcDataBlacksmith = gameManager.npcBlacksmith.npcData;
 
         saveFile.npcGuardAtLevel3 = gameManager.npcGuardAtLevel3.npcData;
+        saveFile.npcGuardAtLevel1 = gameManager.npcGuardAtLevel1.npcData;
         saveFile.npcGuardAtLevel9 = gameManager.npcGuardAtLevel9.npcData;
 
 

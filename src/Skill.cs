@@ -163,6 +163,8 @@ public abstract class Skill
 
     public void InterruptedByMovement(string playerPosition)
     {
+        isInterrupted = true;
+        Interrupted(playerPosition);
     }
 
     /// <summary>

@@ -76,6 +76,8 @@ public class Stat {
         sex = saveStat.sex;
         level = saveStat.level;
         xp = saveStat.xp;
+        power = saveStat.power;
+        dexterity = saveStat.dexterity;
         unusedStatPointsForLevelUp = saveStat.unusedStatPointsForLevelUp;
         unusedAbilityPoints = saveStat.unusedAbilityPoints;
         healthPoints = saveStat.healthPoints;

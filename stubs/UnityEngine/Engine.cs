@@ -440,7 +440,14 @@ namespace UnityEngine
                     ActivationChanged(go, true);
                 }
             }
-            SceneManager.RaiseLoaded();
+            try
+            {
+                SceneManager.RaiseLoaded();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 

@@ -85,7 +85,11 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            return Engine.ActiveComponents().Where(type.IsInstanceOfType).Cast<Object>().ToArray();
+            // As in Unity, the array's element type is the type asked for, so it casts to that type's array.
+            Object[] found = Engine.ActiveComponents().Where(type.IsInstanceOfType).ToArray();
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
