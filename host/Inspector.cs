@@ -9,8 +9,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// Sets the references a component's inspector holds in a scene: each unset object field
 /// (public or [SerializeField]) gets a child named after the field, with the component the field's
-/// type asks for (a GameObject gets a CanvasGroup, as the game's panels have), or the scene's own
-/// instance of a game component that is already there. Unset lists become empty.
+/// type asks for (a GameObject gets a CanvasGroup, as the game's panels have), or the scene's object
+/// named after a game component's type, where there is one. Unset lists become empty.
 /// </summary>
 public static class Inspector
 {
@@ -43,7 +43,7 @@ public static class Inspector
     private static object Reference(Component owner, string name, Type type, int depth)
     {
         bool gameType = type.Assembly != typeof(Object).Assembly && type != typeof(GameObject);
-        Object existing = gameType ? Object.FindObjectsOfType(type).FirstOrDefault() : null;
+        Component existing = gameType ? GameObject.Find(type.Name)?.GetComponent(type) : null;
         if (existing != null)
         {
             return existing;

@@ -44,6 +44,7 @@ public static class MainMenuScene
             GameObject go = Child(canvas, star);
             RateStar rateStar = go.AddComponent<RateStar>();
             rateStar.starAmount = int.Parse(star.Substring(4));
+            rateStar.mainMenuManager = menu;
             typeof(MainMenuManager).GetField(star).SetValue(menu, rateStar);
         }
         Inspector.Wire(menu);

@@ -412,6 +412,7 @@ public class SideQuestManager
                 sideQuest.isCompleted = fromSaveElement.isCompleted;
                 sideQuest.isStarted = fromSaveElement.isStarted;
                 sideQuest.isGoalsReachedMessageShowed = fromSaveElement.isGoalsReachedMessageShowed;
+                sideQuest.lastCompletedDateTime = fromSaveElement.lastCompletedDateTime;
                 // Goals are matched by position, so adding or reordering goals in the constructor
                 // moves counts onto the wrong goal. Extra saved goals are ignored, and missing or
                 // null ones leave the count as it was.

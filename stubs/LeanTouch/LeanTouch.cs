@@ -18,6 +18,12 @@ namespace Lean.Touch
                 OnFingerSwipe(finger);
             }
         }
+
+        internal static void Reset()
+        {
+            OnFingerSwipe = null;
+            GuiInUse = false;
+        }
     }
 
     public class LeanFinger

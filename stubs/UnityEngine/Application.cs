@@ -133,6 +133,12 @@ namespace UnityEngine
             return Values.TryGetValue(key, out string value) ? value : null;
         }
 
+        /// <summary>Forgets what was read, so the next run reads the file again.</summary>
+        internal static void Reset()
+        {
+            values = null;
+        }
+
         public static void Save()
         {
             File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
@@ -187,7 +193,8 @@ namespace UnityEngine
     }
 
     /// <summary>Assets are not here: a sprite atlas ships as a plain list of sprite names (Resources/NAME.spriteatlas
-    /// beside the program); prefabs and other assets load as null.</summary>
+    /// beside the program); prefabs and other assets load as null unless the host registered one (Engine.RegisterResource);
+    /// LoadAll answers the registered assets under the folder.</summary>
     public static class Resources
     {
         private static string PathOf(string path, string extension)
@@ -197,6 +204,10 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
+            if (Engine.resources.TryGetValue(path, out Object asset))
+            {
+                return asset;
+            }
             string atlas = PathOf(path, ".spriteatlas");
             if (File.Exists(atlas))
             {
@@ -207,7 +218,7 @@ namespace UnityEngine
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            return new T[0];
+            return Engine.resources.Where(r => r.Key.StartsWith(path + "/")).Select(r => r.Value).OfType<T>().ToArray();
         }
     }
 

@@ -24,6 +24,7 @@ namespace UnityEngine
         internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
         internal static string pendingScene;
         private static bool building;
@@ -35,6 +36,12 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build)
         {
             scenes[name] = build;
+        }
+
+        /// <summary>Registers the asset that Resources.Load answers for a path, as a prefab in a Resources folder would be.</summary>
+        public static void RegisterResource(string path, Object asset)
+        {
+            resources[path] = asset;
         }
 
         internal static bool IsRegistered(string name)
@@ -116,8 +123,8 @@ namespace UnityEngine
             return received;
         }
 
-        /// <summary>Destroys every object, coroutine, invoke, tween and scene event handler, and restarts Time:
-        /// a fresh player for the next run.</summary>
+        /// <summary>Destroys every object, coroutine, invoke, tween, scene and swipe event handler, and restarts Time,
+        /// the audio pause, the frame rate target and what PlayerPrefs read: a fresh player for the next run.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToList())
@@ -129,12 +136,17 @@ namespace UnityEngine
             invokes.Clear();
             destroyQueue.Clear();
             scenes.Clear();
+            resources.Clear();
             pendingScene = null;
             QuitRequested = false;
             DG.Tweening.TweenRunner.Clear();
+            Lean.Touch.LeanTouch.Reset();
             Physics.ClearTriggers();
             SceneManager.Reset();
             Time.Reset();
+            AudioListener.pause = false;
+            Application.targetFrameRate = -1;
+            PlayerPrefs.Reset();
         }
 
         internal static IEnumerable<Component> ActiveComponents()

@@ -1,126 +1,50 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.U2D;
 using UnityEngine.UI;
 
 /// <summary>
-/// The level's GameManager without its scene-wide Awake, which needs the level's prefabs: the real
-/// class, with what its Awake makes (the plain managers, the heroes, the skill slots and the NPCs)
-/// built here from the objects they look up. Unity runs the Awake and Start of the most derived
-/// class.
-/// </summary>
-public class TestGameManager : GameManager
-{
-    // GameManager's field, and the name of the scene object its Awake finds for it.
-    public static readonly (string field, string name)[] lookups =
-    {
-        ("settingsPanel", "SettingsPanel"), ("buttonSkills", "ButtonSkills"), ("buttonQuest", "ButtonQuest"),
-        ("buttonInventory", "ButtonInventory"), ("buttonMenu", "ButtonMenu"), ("scrollsTab", "ScrollsTab"), ("notesTab", "NotesTab"),
-        ("mapsTab", "MapsTab"), ("iapTab", "IAPTab"), ("dailyDungeonsTab", "DailyDungeonsTab"),
-        ("proceduralDungeonsTab", "ProceduralDungeonsTab"), ("artifactsTab", "ArtifactsTab"), ("artifactImage1", "ArtifactId1"),
-        ("artifactImage2", "ArtifactId2"), ("artifactImage3", "ArtifactId3"), ("artifactDescriptionText", "ArtifactDescriptionText"),
-        ("overlayInfoWithBg", "OverlayInfoTextWithBg"), ("overlayInfoTextWithBgText", "OverlayInfoTextWithBgText"),
-        ("betaEndOverlay", "BetaEndOverlay"), ("enemyInfoPanel", "EnemyInfoPanel"), ("chatWindowText", "ChatWindowText"),
-        ("chatWindowGo", "ChatWindowBg"), ("levelTitle", "LevelTitle"), ("overlayInfoText", "OverlayInfoText"),
-        ("abilityPanelAbilities", "AbilityPanelAbilities"), ("mainMenuPanel", "MainMenuPanel"), ("inventoryPanel", "InventoryPanel"),
-        ("leftSheetGO", "LeftSheet"), ("rightSheetGO", "RightSheet"), ("gameOverPanel", "GameOverPanel"),
-        ("teleportPanel", "TeleportPanel"), ("teleportPanelContent", "TeleportPanelContent"), ("blacksmithPanel", "BlacksmithPanel"),
-        ("npcPanel", "NpcPanel"), ("npcPanelMessage", "NpcPanelMessageText"), ("npcTalkPanel", "NPCTalkPanel"),
-        ("npcTalkPanelText", "NPCTalkText"), ("npcTalkTradeButton", "NpcTalkPanelTradeButton"),
-        ("npcTalkPanelNextButton", "NpcTalkPanelNextButton"), ("npcTalkSideQuestsButton", "NpcTalkPanelSideQuestsButton"),
-        ("questPanel", "QuestPanel"), ("questText", "QuestText"), ("notesText", "NotesText"),
-        ("mapsTabContainerTransform", "MapsTabContainer"), ("hero1AvatarImage", "Hero1AvatarImage"),
-        ("hero2AvatarImage", "Hero2AvatarImage"), ("hero1AvatarImageAbility", "AbilityPanelLeftAvatar"),
-        ("hero2AvatarImageAbility", "AbilityPanelRightAvatar"), ("abilityPanel", "AbilityPanel"),
-        ("abilitySlotsLeft", "AbilitySlotsLeft"), ("abilitySlotsRight", "AbilitySlotsRight"),
-        ("abilityPanelPointsText", "AbilityPanelPointsText"), ("compassGo", "Compass"), ("mapsTabOverlayGo", "MapsTabOverlayPanel"),
-        ("mapsTabOverlayMapImage", "MapsTabOverlayPanelImage")
-    };
-
-    public static FieldInfo Field(string name)
-    {
-        return typeof(GameManager).GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-    }
-
-    private void Awake()
-    {
-        instance = this;
-        DontDestroyOnLoad(gameObject);
-        playerPrefab = GameObject.Find("PlayerPrefab");
-        mainCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
-        foreach ((string field, string name) in lookups)
-        {
-            FieldInfo f = Field(field);
-            GameObject go = GameObject.Find(name);
-            f.SetValue(this, f.FieldType == typeof(GameObject) ? go : (object)go.GetComponent(f.FieldType));
-        }
-        enemyInfoPanelName = enemyInfoPanel.transform.Find("EnemyName").GetComponent<Text>();
-        enemyInfoPanelHpBar = enemyInfoPanel.transform.Find("EnemyHpBarBg").Find("EnemyHpBar").GetComponent<Image>();
-        enemyInfoPanelAdditionalInfo = enemyInfoPanel.transform.Find("AdditionalInfo").GetComponent<Text>();
-        leftPlayer = playerPrefab.transform.Find("LeftPlayer").gameObject;
-        rightPlayer = playerPrefab.transform.Find("RightPlayer").gameObject;
-        leftPlayerManager = leftPlayer.GetComponent<LeftPlayer>();
-        rightPlayerManager = rightPlayer.GetComponent<RightPlayer>();
-        audioManager = GameObject.Find("AudioManager").GetComponent<AudioManager>();
-
-        itemManager = new ItemManager();
-        inventoryManager = new InventoryManager();
-        npcInventoryManager = new NpcInventoryManager();
-        characterSheetManager = new CharacterSheetManager();
-        skillManager = new SkillManager(this);
-        levelManager = new LevelManager(this, SaveManager.GetCurrentSaveFile());
-        questManager = new QuestManager(this);
-        noteManager = new NoteManager();
-        sideQuestManager = new SideQuestManager();
-        iAPBuffManager = new IAPBuffManager(this);
-        artifactManager = new ArtifactManager();
-        iapElementManager = new IAPElementManager();
-        dailyDungeonManager = new DailyDungeonManager();
-
-        for (int i = 1; i <= 8; i++)
-        {
-            leftPlayerSkillSlots.Add(i, i == 2 ? new BasicMeleeAttack(this) : null);
-            rightPlayerSkillSlots.Add(i, i == 1 ? new BasicMeleeAttack(this) : null);
-        }
-        npcBlacksmith = new Blacksmith(this);
-        npcGuardAtLevel3 = new GuardAtLevel3(this);
-        npcGuardAtLevel1 = new GuardAtLevel1(this);
-        npcGuardAtLevel9 = new GuardAtLevel9(this);
-        luckyChestVendor = new LuckyChestVendor(this);
-
-        var atlas = (SpriteAtlas)Resources.Load("avatarAtlas");
-        var avatars = new Sprite[atlas.spriteCount];
-        atlas.GetSprites(avatars);
-        ((List<Sprite>)Field("avatarSpriteArrayMale").GetValue(this)).AddRange(avatars.Where(a => a.name.Contains("m_")));
-        ((List<Sprite>)Field("avatarSpriteArrayFemale").GetValue(this)).AddRange(avatars.Where(a => !a.name.Contains("m_")));
-
-        foreach (string panel in new[] { "settingsPanel", "overlayInfoWithBg", "betaEndOverlay", "enemyInfoPanel", "levelTitle", "overlayInfoText", "teleportPanel", "abilityPanel" })
-        {
-            ((GameObject)Field(panel).GetValue(this)).SetActive(false);
-        }
-    }
-
-    private void Start()
-    {
-        foreach (string panel in new[] { "inventoryPanel", "npcPanel", "npcTalkPanel", "mainMenuPanel", "gameOverPanel", "questPanel", "mapsTabOverlayGo" })
-        {
-            ((GameObject)Field(panel).GetValue(this)).SetActive(false);
-        }
-    }
-}
-
-/// <summary>
-/// Builds a level scene as far as the jobs under test look things up: the objects found by name,
-/// the managers with the references their inspectors hold, and the prefabs they instantiate.
+/// Builds a level scene as far as the jobs under test look things up: the objects the level's
+/// scripts find by name, the managers with the references their inspectors hold, the prefabs they
+/// instantiate, and blank art where the inspectors hold clips and atlases. The GameManager, the
+/// party, the audio and the canvas with the UI managers live on through later loads, as in the game.
 /// </summary>
 public static class World
 {
+    // The canvas objects found by name, with the component each is read as (none: a panel).
+    private static readonly (string name, Type component)[] named =
+    {
+        ("SettingsPanel", null), ("ButtonSkills", null), ("ButtonQuest", null), ("ButtonInventory", null), ("ButtonMenu", null),
+        ("ScrollsTab", null), ("NotesTab", null), ("MapsTab", null), ("IAPTab", null), ("DailyDungeonsTab", null),
+        ("ProceduralDungeonsTab", null), ("ArtifactsTab", null), ("ArtifactId1", typeof(Image)), ("ArtifactId2", typeof(Image)),
+        ("ArtifactId3", typeof(Image)), ("ArtifactDescriptionText", typeof(Text)), ("OverlayInfoTextWithBg", null),
+        ("OverlayInfoTextWithBgText", typeof(TextMeshProUGUI)), ("BetaEndOverlay", null), ("EnemyInfoPanel", null),
+        ("ChatWindowBg", null), ("ChatWindowText", typeof(Text)), ("LevelTitle", typeof(Text)), ("OverlayInfoText", typeof(Text)),
+        ("AbilityPanelAbilities", null), ("MainMenuPanel", null), ("InventoryPanel", null), ("LeftSheet", null), ("RightSheet", null),
+        ("GameOverPanel", null), ("TeleportPanel", null), ("TeleportPanelContent", null), ("BlacksmithPanel", null), ("NpcPanel", null),
+        ("NpcPanelMessageText", typeof(Text)), ("NPCTalkPanel", null), ("NPCTalkText", typeof(Text)),
+        ("NpcTalkPanelTradeButton", null), ("NpcTalkPanelNextButton", null), ("NpcTalkPanelSideQuestsButton", null),
+        ("QuestPanel", null), ("QuestText", typeof(Text)), ("NotesText", typeof(TextMeshProUGUI)), ("MapsTabContainer", null),
+        ("Hero1AvatarImage", typeof(Image)), ("Hero2AvatarImage", typeof(Image)), ("AbilityPanel", null),
+        ("AbilityPanelPointsText", typeof(Text)), ("Compass", null), ("MapsTabOverlayPanel", null),
+        ("MapsTabOverlayPanelImage", typeof(Image)), ("InventoryDragElement", typeof(InventoryDragElement)),
+        ("InventoryVerticalSlotsNpc", null), ("SkillDragElement", typeof(SkillDragElement)),
+        ("FloatingTextManagerTextGo", typeof(TextMeshProUGUI)), ("LoadingText", typeof(Text)), ("ProceduralDungeonsTabButton", null),
+        ("DailyDungeonsTabButton", null), ("ArtifactsTabButton", null), ("NotesTabButton", null), ("MapsTabButton", null),
+        ("IapTabButton", null)
+    };
+
+    public static readonly string[] dropdowns =
+    {
+        "DropdownQuality", "DropdownFpsTarget", "DropdownFpsDisplay", "DropdownAudio", "DropdownHead", "DropdownSwipeInverted", "DropdownLanguage"
+    };
+
     private static readonly string[] effects =
     {
         "Proj01_arrow_left", "Proj01_arrow_right", "Proj01_fire_left", "Proj01_fire_right", "Proj01_lightning_left",
@@ -131,7 +55,7 @@ public static class World
     private static GameObject prefabs;
 
     /// <summary>Loads the named level scene, built by this world plus what the test adds, and runs its first frame.</summary>
-    public static TestGameManager Load(string scene = "level1", Action addToScene = null)
+    public static GameManager Load(string scene = "level1", Action addToScene = null)
     {
         Engine.RegisterScene(scene, () =>
         {
@@ -141,58 +65,60 @@ public static class World
         SceneManager.LoadScene(scene);
         Engine.Step();
         Engine.Step();
-        return (TestGameManager)GameManager.instance;
+        return GameManager.instance;
     }
 
-    // The parts a level scene holds that live on through later loads (GameManager, the party, the
-    // audio and the canvas with GuiManager and the other UI managers) are built with the first level.
     private static void Build()
     {
+        new GameObject("Enemies");
         if (GameManager.instance)
         {
             return;
         }
-        GameManager gm = new GameObject("GameManager").AddComponent<TestGameManager>();
-        // The art is missing: the item and skill atlases hold no sprites.
-        gm.itemsAtlas = new SpriteAtlas();
-        gm.skillsAtlas = new SpriteAtlas();
-        MainMenuScene.BuildAudioManager();
-
-        GameObject player = new GameObject("PlayerPrefab", typeof(GridMovement));
-        Child(player, "Main Camera", typeof(Camera)).tag = "MainCamera";
-        Child(player, "LeftPlayer", typeof(LeftPlayer));
-        Child(player, "RightPlayer", typeof(RightPlayer));
-        Child(player, "Arc_180Left", typeof(ParticleSystem), typeof(BasicMeleeAttackEffect));
-        Child(player, "Arc_180Right", typeof(ParticleSystem), typeof(BasicMeleeAttackEffect));
+        // The heroes wake first: GameManager's Awake reads their stats.
+        GameObject party = new GameObject("PlayerPrefab", typeof(GridMovement), typeof(FPSDisplay));
+        Child(party, "Main Camera", typeof(Camera)).tag = "MainCamera";
+        Child(party, "LeftPlayer", typeof(LeftPlayer));
+        Child(party, "RightPlayer", typeof(RightPlayer));
+        Child(party, "TargetForAgent");
+        Child(party, "Arc_180Left", typeof(ParticleSystem), typeof(BasicMeleeAttackEffect));
+        Child(party, "Arc_180Right", typeof(ParticleSystem), typeof(BasicMeleeAttackEffect));
         foreach (string effect in effects)
         {
-            Child(player, effect, typeof(ParticleSystem), typeof(SpellProjectile));
+            BoxCollider box = Child(party, effect, typeof(ParticleSystem), typeof(SpellProjectile), typeof(BoxCollider)).GetComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.enabled = false;
+        }
+
+        AudioManager audio = MainMenuScene.BuildAudioManager();
+        // The art is missing: each of the audio manager's clip lists holds one blank clip.
+        foreach (FieldInfo field in typeof(AudioManager).GetFields().Where(f => f.FieldType == typeof(AudioClip[])))
+        {
+            field.SetValue(audio, new[] { new AudioClip { name = field.Name } });
         }
 
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
         Child(canvas, "EventSystem", typeof(EventSystem));
         prefabs = Child(canvas, "Prefabs");
         prefabs.SetActive(false);
-        foreach ((string field, string name) in TestGameManager.lookups)
+        foreach ((string name, Type component) in named)
         {
-            Type type = TestGameManager.Field(field).FieldType;
-            Child(canvas, name, type == typeof(GameObject) ? new[] { typeof(CanvasGroup) } : type == typeof(Transform) ? new Type[0] : new[] { type });
+            Child(canvas, name, component == null ? new Type[0] : new[] { component }).AddComponent<CanvasGroup>();
         }
-        GameObject.Find("LevelTitle").AddComponent<Text>();
-        GameObject.Find("OverlayInfoText").AddComponent<Text>();
-        foreach (string artifact in new[] { "ArtifactId1", "ArtifactId2", "ArtifactId3" })
+        GameObject.Find("LoadingText").GetComponent<Text>().enabled = false;
+        Child(canvas, "Forward", typeof(Button), typeof(UiButtons));
+        Child(canvas, "Back", typeof(Button), typeof(UiButtons));
+        foreach (string dropdown in dropdowns)
         {
-            GameObject.Find(artifact).AddComponent<Image>();
+            Child(GameObject.Find("SettingsPanel"), dropdown, typeof(Dropdown));
         }
         GameObject enemyInfo = GameObject.Find("EnemyInfoPanel");
         Child(enemyInfo, "EnemyName", typeof(Text));
         Child(Child(enemyInfo, "EnemyHpBarBg"), "EnemyHpBar", typeof(Image));
         Child(enemyInfo, "AdditionalInfo", typeof(Text));
         Child(GameObject.Find("InventoryPanel"), "InventorySlots");
-        Child(canvas, "InventoryDragElement", typeof(Image), typeof(InventoryDragElement));
-        Child(canvas, "InventoryVerticalSlotsNpc");
-        Child(canvas, "SkillDragElement", typeof(Image));
-        Child(canvas, "FloatingTextManagerTextGo", typeof(TextMeshProUGUI), typeof(CanvasGroup));
+        GameObject.Find("SkillDragElement").AddComponent<Image>();
+        GameObject.Find("InventoryDragElement").AddComponent<Image>();
         foreach (string sheet in new[] { "LeftSheet", "RightSheet" })
         {
             Child(GameObject.Find(sheet), "PlayerName", typeof(Text));
@@ -210,11 +136,19 @@ public static class World
                 Child(canvas, hero + text, typeof(TextMeshProUGUI));
             }
         }
-        for (int i = 1; i <= 8; i++)
+        foreach (string side in new[] { "Left", "Right" })
         {
-            foreach (string side in new[] { "Left", "Right" })
+            Child(Child(Child(canvas, "AbilityPanel" + side + "AvatarButton"), "Mask"), "AbilityPanel" + side + "Avatar", typeof(Image));
+            GameObject slots = Child(GameObject.Find("AbilityPanel"), "AbilitySlots" + side);
+            for (int i = 1; i <= 8; i++)
             {
-                GameObject slot = Child(canvas, "AttackButtonSlot" + i + side);
+                GameObject ability = Child(slots, "AbilitySlot" + i + side);
+                Child(ability, "Image", typeof(Image));
+                AbilityDropzone dropzone = ability.AddComponent<AbilityDropzone>();
+                dropzone.slotPosition = i;
+                dropzone.playerPosition = side.ToLower();
+
+                GameObject slot = Child(canvas, "AttackButtonSlot" + i + side, typeof(SkillDropzone));
                 Child(slot, "SkillImage", typeof(Image));
                 Child(slot, "CooldownBg", typeof(Image));
                 Child(slot, "CooldownText", typeof(Text));
@@ -224,40 +158,81 @@ public static class World
             }
         }
 
+        GameObject abilityElement = Child(prefabs, "AbilityElement", typeof(Image));
+        Child(abilityElement, "Icon", typeof(Image), typeof(SkillDraggable));
+        foreach (string text in new[] { "Name", "Cooldown", "Level", "Description" })
+        {
+            Child(abilityElement, text, typeof(Text));
+        }
+        Child(Child(abilityElement, "UpgradeButton", typeof(Image), typeof(Button)), "UpgradeButtonText", typeof(Text));
+        Engine.RegisterResource("AbilityElement", abilityElement);
+        GameObject teleportElement = Prefab<TeleportElementUIButton>(typeof(Button));
+        Child(teleportElement, "Text", typeof(Text));
+        Engine.RegisterResource("TeleportPanelElement", teleportElement);
+        GameObject bagSlot = Child(prefabs, "InventoryElement", typeof(InventoryDropzone));
+        InventoryElementGridUi grid = bagSlot.AddComponent<InventoryElementGridUi>();
+        grid.inventoryDropzone = bagSlot.GetComponent<InventoryDropzone>();
+        grid.itemDraggable = Child(bagSlot, "Icon", typeof(Image), typeof(ItemDraggable)).GetComponent<ItemDraggable>();
+        Inspector.Wire(grid);
+        Engine.RegisterResource("InventoryElement", bagSlot);
+        GameObject row = Child(prefabs, "InventoryElementVerticalNpc", typeof(InventoryDropzoneNpc));
+        Child(row, "Image", typeof(Image), typeof(ItemDraggable));
+        foreach (string text in new[] { "Text1", "Text2", "Text3" })
+        {
+            Child(row, text, typeof(Text));
+        }
+        Engine.RegisterResource("InventoryElementVerticalNpc", row);
+        Engine.RegisterResource("DropPrefab", Prefab<Drop>());
+
+        GameManager gm = new GameObject("GameManager").AddComponent<GameManager>();
+        // The art is missing: the item and skill atlases hold no sprites.
+        gm.itemsAtlas = new SpriteAtlas();
+        gm.skillsAtlas = new SpriteAtlas();
+        gm.mapsTabElementPrefabGo = Prefab<MapsTabButtonUi>();
+
         GuiManager gui = canvas.AddComponent<GuiManager>();
         gui.statusEffectIconPrefab = Prefab<StatusEffectIcon>();
         gui.lootSelectPanelItemPrefab = Prefab<LootSelectPanelItem>();
         SideQuestManagerUi sideQuests = Manager<SideQuestManagerUi>(canvas);
         sideQuests.npcSideQuestButtonPrefabGo = Prefab<SideQuestButtonUi>();
         sideQuests.sideQuestRewardPrefabGo = Prefab<SideQuestItemRewardUi>();
-        var managers = new List<MonoBehaviour>
+        Manager<StorageChestManager>(canvas).storageChestElementPrefab = Prefab<StorageChestElement>();
+        Manager<MagicForgeManager>(canvas).recipesPanelRecipeButtonPrefabGo = Prefab<RecipesPanelButtonUi>();
+        Manager<IAPManager>(canvas).iapElementPrefab = Prefab<IAPElementUi>();
+        Manager<ProceduralChallengeManager>(canvas).proceduralDungeonElementPrefab = Prefab<ProceduralDungeonTabElementUi>();
+        Manager<DailyDungeonManagerUi>(canvas).dailyDungeonElementPrefab = Prefab<DailyDungeonTabElementUi>();
+        Manager<LootOverlayManager>(canvas).lootOverlayPrefab = Prefab<LootOverlayElement>();
+        Manager<ConsumableBuffManager>(canvas).consumableBuffElementPrefab = Prefab<ConsumableBuffElement>();
+        foreach (Type manager in new[] { typeof(FloatingTextManager), typeof(DamageTextManager), typeof(MinimapManager), typeof(LocalNotificationManager) })
         {
-            gui, sideQuests, Manager<FloatingTextManager>(canvas), Manager<DamageTextManager>(canvas),
-            Manager<StorageChestManager>(canvas), Manager<MagicForgeManager>(canvas), Manager<IAPManager>(canvas),
-            Manager<ProceduralChallengeManager>(canvas), Manager<DailyDungeonManagerUi>(canvas), Manager<MinimapManager>(canvas)
-        };
-        ((StorageChestManager)managers[4]).storageChestElementPrefab = Prefab<StorageChestElement>();
-        ((MagicForgeManager)managers[5]).recipesPanelRecipeButtonPrefabGo = Prefab<RecipesPanelButtonUi>();
-        ((IAPManager)managers[6]).iapElementPrefab = Prefab<IAPElementUi>();
-        ((ProceduralChallengeManager)managers[7]).proceduralDungeonElementPrefab = Prefab<ProceduralDungeonTabElementUi>();
-        ((DailyDungeonManagerUi)managers[8]).dailyDungeonElementPrefab = Prefab<DailyDungeonTabElementUi>();
-        foreach (MonoBehaviour manager in managers)
+            Child(canvas, manager.Name, manager);
+        }
+        foreach (MonoBehaviour manager in Children(canvas).Prepend(gui))
         {
             Inspector.Wire(manager);
         }
-        Inspector.Wire(player.GetComponent<GridMovement>());
+        gui.itemInfoPopupInventory.AddComponent<ItemInfoPopupUi>();
+        Inspector.Wire(gui.itemInfoPopupInventory.GetComponent<ItemInfoPopupUi>());
+        UnityEngine.Object.FindObjectsOfType<MinimapManager>()[0].minimapCameraGo.AddComponent<Camera>();
+        Inspector.Wire(party.GetComponent<GridMovement>());
     }
 
-    /// <summary>A manager on an object of its own name; its inspector references are set once all managers exist.</summary>
+    private static MonoBehaviour[] Children(GameObject canvas)
+    {
+        return Enumerable.Range(0, canvas.transform.childCount).Select(i => canvas.transform.GetChild(i).GetComponent<MonoBehaviour>())
+            .Where(m => m != null && m.GetType().Assembly == typeof(GameManager).Assembly && m.gameObject.name == m.GetType().Name).ToArray();
+    }
+
+    /// <summary>A manager on an object of its own name under the canvas; its inspector references are set once all managers exist.</summary>
     public static T Manager<T>(GameObject parent) where T : MonoBehaviour
     {
         return Child(parent, typeof(T).Name, typeof(T)).GetComponent<T>();
     }
 
     /// <summary>A prefab asset: a template that is never in play itself, whose copies are.</summary>
-    public static GameObject Prefab<T>() where T : MonoBehaviour
+    public static GameObject Prefab<T>(params Type[] more) where T : MonoBehaviour
     {
-        GameObject go = Child(prefabs, typeof(T).Name, typeof(T));
+        GameObject go = Child(prefabs, typeof(T).Name, more.Prepend(typeof(T)).ToArray());
         Inspector.Wire(go.GetComponent<T>());
         return go;
     }
@@ -271,5 +246,57 @@ public static class World
         }
         go.transform.SetParent(parent.transform);
         return go;
+    }
+
+    /// <summary>An enemy as a level holds one: tagged, under "Enemies", with its collider, agent, animator and data.</summary>
+    public static T Enemy<T>(Vector3 position, float health) where T : BaseEnemy
+    {
+        var go = new GameObject(typeof(T).Name) { tag = "enemy" };
+        go.SetActive(false);
+        go.transform.SetParent(GameObject.Find("Enemies").transform);
+        go.transform.position = position;
+        go.AddComponent<CapsuleCollider>();
+        go.AddComponent<NavMeshAgent>();
+        go.AddComponent<Animator>();
+        T enemy = go.AddComponent<T>();
+        enemy.enemyData = ScriptableObject.CreateInstance<EnemyData>();
+        enemy.enemyData.baseHp = health;
+        enemy.enemyData.baseDamage = 10f;
+        enemy.enemyData.baseXp = 50;
+        enemy.enemyData.baseDropLevel = 1;
+        enemy.patrolPoints = new Transform[0];
+        enemy.disableDrop = true;
+        go.SetActive(true);
+        enemy.maxHealthPoints = enemy.healthPoints = health;
+        return enemy;
+    }
+
+    /// <summary>Clicks a level button, which acts by its name, adding the button where the canvas lacks it.</summary>
+    public static void Press(string name)
+    {
+        GameObject go = GameObject.Find(name) ?? Child(GameObject.Find("Canvas"), name);
+        if (!go.GetComponent<UiButtons>())
+        {
+            go.AddComponent<Button>();
+            go.AddComponent<UiButtons>();
+            Engine.Step();
+        }
+        Engine.SendMessage(go, "OnPointerClick", new PointerEventData(EventSystem.current));
+    }
+
+    public static void Equip(GameManager gm, CharacterSheetManager.PlayerPosition side)
+    {
+        gm.characterSheetManager.AddItemAtSlot(CharacterSheetManager.SlotId.WEAPON, gm.itemManager.GetItemById(8000), side);
+    }
+
+    public static string Chat()
+    {
+        return GameManager.instance.chatWindowText.text;
+    }
+
+    /// <summary>The text of the overlay notice with a background, where the game reports refusals.</summary>
+    public static string Overlay()
+    {
+        return GameObject.Find("OverlayInfoTextWithBgText").GetComponent<TextMeshProUGUI>().text;
     }
 }
