@@ -173,23 +173,6 @@ namespace UnityEngine
         {
             Set(key, value ?? "");
         }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
     }
 
     /// <summary>Assets are not here: a sprite atlas ships as a plain list of sprite names (Resources/NAME.spriteatlas

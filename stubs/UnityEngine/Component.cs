@@ -127,22 +127,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this && c.methodName == methodName))
-            {
-                c.done = true;
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this))
-            {
-                c.done = true;
-            }
-        }
-
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new Engine.PendingInvoke { owner = this, methodName = methodName, due = Time.time + time, repeatRate = -1f });
@@ -157,21 +141,6 @@ namespace UnityEngine
         {
             Engine.invokes.RemoveAll(i => i.owner == this);
         }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.invokes.Any(i => i.owner == this && i.methodName == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class YieldInstruction
@@ -182,7 +151,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int waitFrame;
@@ -215,18 +183,10 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
         }
     }
 }

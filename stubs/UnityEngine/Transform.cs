@@ -65,11 +65,6 @@ namespace UnityEngine
             get { return rotation * Vector3.right; }
         }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         internal Vector3 lossyScale
         {
             get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
@@ -95,13 +90,8 @@ namespace UnityEngine
 
         public void SetParent(Transform parent)
         {
-            SetParent(parent, true);
-        }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
             bool was = gameObject.activeInHierarchy;
-            AttachTo(parent, worldPositionStays);
+            AttachTo(parent, true);
             if (gameObject.activeInHierarchy != was)
             {
                 Engine.ActivationChanged(gameObject, !was);
@@ -165,11 +155,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator()
         {
             return children.ToList().GetEnumerator();
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, Vector3.up);
         }
 
         public void LookAt(Vector3 worldPosition)
