@@ -141,7 +141,7 @@ namespace UnityEngine
             string[] path = name.Trim('/').Split('/');
             foreach (GameObject go in Engine.objects.ToList())
             {
-                if (go.activeInHierarchy && go.name == path[path.Length - 1] && MatchesPath(go.transform, path, name.StartsWith("/")))
+                if (go.name == path[path.Length - 1] && go.activeInHierarchy && MatchesPath(go.transform, path, name.StartsWith("/")))
                 {
                     return go;
                 }
@@ -164,7 +164,7 @@ namespace UnityEngine
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return Engine.objects.Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
+            return Engine.objects.Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
         }
     }
 }
