@@ -19,7 +19,7 @@ public static class Inspector
         for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized))
+                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))))
             {
                 object value = field.GetValue(component);
                 if (value != null && (!(value is Object) || (Object)value))

@@ -1,5 +1,4 @@
-// Host-side frame loop standing in for Unity's player loop (not a Unity API): it advances Time and runs the
-// lifecycle messages, coroutines, invokes, tweens, trigger messages, destruction and scene loads.
+// Stand-in for Unity's player loop: Engine, the host-side frame loop (not a Unity API), and Time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
