@@ -29,28 +29,13 @@ public class Prefabs2DPhysicalMapBehaviour : PhysicalMapBehaviour
     }
 }
 
-public class PrefabSectionsPhysicalMapBehaviour : PhysicalMapBehaviour
+/// <summary>
+/// The same prefabs as the 2D map, stacked in storeys.
+/// </summary>
+public class PrefabSectionsPhysicalMapBehaviour : Prefabs2DPhysicalMapBehaviour
 {
-    public float tileSize = 1.0f;
     public float wallHeight = 1.0f;
     public float storeySeparationHeight = 0.0f;
-
-    public GameObject corridorFloorPrefab;
-    public GameObject corridorWallPrefab;
-    public GameObject roomFloorPrefab;
-    public GameObject roomWallPrefab;
-    public GameObject doorPrefab;
-    public GameObject rockPrefab;
-
-    public GameObject GetPrefab(VirtualCell.CellType cell_type, VirtualMap.DirectionType orientation)
-    {
-        return CellPrefabs.Pick(cell_type, corridorFloorPrefab, corridorWallPrefab, roomFloorPrefab, roomWallPrefab, doorPrefab, rockPrefab);
-    }
-
-    public override bool CheckDefaults()
-    {
-        return CellPrefabs.AllSet(this, corridorFloorPrefab, corridorWallPrefab, roomFloorPrefab, roomWallPrefab, doorPrefab, rockPrefab);
-    }
 
     public override PhysicalMap Generate(VirtualMap[] maps, GeneratorBehaviour generator, MapInterpreter interpreter)
     {
