@@ -25,8 +25,9 @@ public class AnimateUiElement : MonoBehaviour
 
     private void OnEnable()
     {
-        // The position is read on each enable, so disabling mid-tween stores the shifted position
-        // and the next slide ends off its layout spot.
+        // The position is read on each enable. An entrance tween still running from the last
+        // enable is completed first, so the position read is the layout spot, not a shifted one.
+        this.transform.GetComponent<RectTransform>().DOKill(true);
         this.originalAnchoredPosition = this.transform.GetComponent<RectTransform>().anchoredPosition;
 
         if (this.animType == AnimType.SWIPE_FROM_BOTTOM)

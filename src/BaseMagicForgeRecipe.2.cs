@@ -304,8 +304,8 @@ public class SmallHealthPotion : BaseMagicForgeRecipe
 
     public override bool IsValid(List<ForgeInput> inputs)
     {
-        // "< 3" allows extra items beyond the three required ids; those extras are not checked.
-        if (GetFilledInputsCount(inputs) < 3)
+        // A count of exactly 3, with each required id present, rules out extra items.
+        if (GetFilledInputsCount(inputs) != 3)
         {
             return false;
         }
@@ -687,14 +687,15 @@ public class WaveOfRenewal : BaseMagicForgeRecipe
         }
 
         int amount = 0;
+        List<int> notYetMatched = new List<int>(requiredItemIds);
 
         foreach (ForgeInput input in inputs)
         {
             if (input.item != null)
             {
-                // Each slot counts if its id appears anywhere in the list. Five 30030 items would
-                // also reach 5 with no RUNE_FORGE_ID present.
-                if (requiredItemIds.Contains(input.item.id))
+                // Each slot uses up one entry of the list, so the rune and the four 30030 items
+                // must all be there.
+                if (notYetMatched.Remove(input.item.id))
                 {
                     amount++;
                 }

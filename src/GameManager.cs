@@ -172,6 +172,7 @@ public class GameManager : MonoBehaviour {
     public Text abilityPanelPointsText;
     public int blacksmithInventoryLastState = -1;
     public bool resetBlacksmithInventory = true;
+    private BaseNpc npcInventoryStockedFor;
     public GameObject compassGo;
     public GameObject mapsTabElementPrefabGo;
     public GameObject mapsTabOverlayGo;
@@ -1424,13 +1425,16 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The blacksmith and the lucky-chest vendor share the one reset flag. Stock is rebuilt only
-    /// after a scene change sets it again, so reopening a trader in the same visit keeps its stock.
+    /// The blacksmith and the lucky-chest vendor share the one reset flag and the one trade
+    /// inventory. Stock is rebuilt after a scene change sets the flag again, or when the inventory
+    /// holds the other trader's stock, so reopening the same trader in the same visit keeps its
+    /// stock.
     /// </summary>
     public void SetupNpcInventory() {
         if (openedNpc == npcBlacksmith) {
-            if (resetBlacksmithInventory) {
+            if (resetBlacksmithInventory || npcInventoryStockedFor != openedNpc) {
                 resetBlacksmithInventory = false;
+                npcInventoryStockedFor = openedNpc;
                 npcInventoryManager.RemoveAll();
                 npcInventoryManager.AddItem(itemManager.GetItemById(50001), 1, -1);
                 npcInventoryManager.AddItem(itemManager.GetItemById(30002), 1, -1);
@@ -1452,8 +1456,9 @@ public class GameManager : MonoBehaviour {
             }
         }
         else if (openedNpc == luckyChestVendor) {
-            if (resetBlacksmithInventory) {
+            if (resetBlacksmithInventory || npcInventoryStockedFor != openedNpc) {
                 resetBlacksmithInventory = false;
+                npcInventoryStockedFor = openedNpc;
                 npcInventoryManager.RemoveAll();
                 // Random.Range(2, 4) gives 2 or 3, and the loop runs count+1 times, so 3 or 4
                 // random items are added.

@@ -83,6 +83,14 @@ public class GemstoneInsert : BaseMagicForgeRecipe
         {
             inputs[_baseItemIndex].item.socket3ItemId = inputs[gemstoneIndex].item.id;
         }
+        else if (inputs[_baseItemIndex].item.socket4ItemId == 0)
+        {
+            inputs[_baseItemIndex].item.socket4ItemId = inputs[gemstoneIndex].item.id;
+        }
+        else if (inputs[_baseItemIndex].item.socket5ItemId == 0)
+        {
+            inputs[_baseItemIndex].item.socket5ItemId = inputs[gemstoneIndex].item.id;
+        }
 
         results.Add(inputs[_baseItemIndex].item);
 

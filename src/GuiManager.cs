@@ -532,7 +532,7 @@ public class GuiManager : MonoBehaviour
         if (compareItemRight != null)
         {
             itemInfoPopupCompareRight.SetActive(true);
-            itemInfoPopupCompareRight.GetComponent<ItemInfoPopupUi>().Init(compareItemRight, 0, ItemInfoPopupUi.ClickSource.Compare, CharacterSheetManager.PlayerPosition.LEFT);
+            itemInfoPopupCompareRight.GetComponent<ItemInfoPopupUi>().Init(compareItemRight, 0, ItemInfoPopupUi.ClickSource.Compare, CharacterSheetManager.PlayerPosition.RIGHT);
         }
 
         // Fixed anchored offset so the inventory popup sits clear of the compare popups.
@@ -714,9 +714,12 @@ public class GuiManager : MonoBehaviour
     public void ShowPlayerBlindedOverlay()
     {
         // Already shown, so return early rather than resetting alpha and restarting the fade,
-        // which would flicker.
+        // which would flicker. A running hide fade is stopped and turned back from where it is,
+        // so it does not deactivate the overlay.
         if (playerIsBlindedGo.activeSelf)
         {
+            playerIsBlindedGo.GetComponent<CanvasGroup>().DOKill();
+            playerIsBlindedGo.GetComponent<CanvasGroup>().DOFade(1, 0.6f).SetEase(Ease.InCubic);
             return;
         }
         else

@@ -76,28 +76,27 @@ public class InventoryManager
 
                 if (item.itemType == Item.ItemType.WEAPON)
                 {
-                    // Integer Random.Range excludes its upper bound, so with Count - 1 the last
-                    // image in each list is never picked. A list with a single image always yields
-                    // index 0.
-                    item.image = weaponImages[UnityEngine.Random.Range(0, weaponImages.Count - 1)];
+                    // Integer Random.Range excludes its upper bound, so Count lets every image in
+                    // the list be picked.
+                    item.image = weaponImages[UnityEngine.Random.Range(0, weaponImages.Count)];
                 } else if (item.itemType == Item.ItemType.HAT)
                 {
-                    item.image = hatImages[UnityEngine.Random.Range(0, hatImages.Count - 1)];
+                    item.image = hatImages[UnityEngine.Random.Range(0, hatImages.Count)];
                 } else if (item.itemType == Item.ItemType.ARMOR)
                 {
-                    item.image = chestImages[UnityEngine.Random.Range(0, chestImages.Count - 1)];
+                    item.image = chestImages[UnityEngine.Random.Range(0, chestImages.Count)];
                 } else if (item.itemType == Item.ItemType.BOOTS)
                 {
-                    item.image = bootsImages[UnityEngine.Random.Range(0, bootsImages.Count - 1)];
+                    item.image = bootsImages[UnityEngine.Random.Range(0, bootsImages.Count)];
                 } else if (item.itemType == Item.ItemType.RING)
                 {
-                    item.image = ringImages[UnityEngine.Random.Range(0, ringImages.Count - 1)];
+                    item.image = ringImages[UnityEngine.Random.Range(0, ringImages.Count)];
                 } else if (item.itemType == Item.ItemType.NECKLACE)
                 {
-                    item.image = necklaceImages[UnityEngine.Random.Range(0, necklaceImages.Count - 1)];
+                    item.image = necklaceImages[UnityEngine.Random.Range(0, necklaceImages.Count)];
                 } else if (item.itemType == Item.ItemType.SHIELD)
                 {
-                    item.image = shieldImages[UnityEngine.Random.Range(0, shieldImages.Count - 1)];
+                    item.image = shieldImages[UnityEngine.Random.Range(0, shieldImages.Count)];
                 }
             }
         }
@@ -423,32 +422,42 @@ public class InventoryManager
             itemB = inventory.itemsDictionary[slotTo];
         }
 
-        // Here itemsCount is looked up by slot id, while adding items keys it by item id.
+        // itemsCount is keyed by item id, as when adding items, and only stackable items have an
+        // entry.
         var itemACount = 1;
-        if (inventory.itemsCount.ContainsKey(slotFrom))
+        if (inventory.itemsCount.ContainsKey(itemA.id))
         {
-            itemACount = inventory.itemsCount[slotFrom];
+            itemACount = inventory.itemsCount[itemA.id];
         }
         var itemBCount = 1;
-        if (inventory.itemsCount.ContainsKey(slotTo))
+        if (itemB != null && inventory.itemsCount.ContainsKey(itemB.id))
         {
-            itemBCount = inventory.itemsCount[slotTo];
+            itemBCount = inventory.itemsCount[itemB.id];
         }
 
         // Both slots are cleared first, so that the entries written next do not collide with the
         // old ones.
         inventory.itemsDictionary.Remove(slotFrom);
-        inventory.itemsCount.Remove(slotFrom);
+        inventory.itemsCount.Remove(itemA.id);
         inventory.itemsDictionary.Remove(slotTo);
-        inventory.itemsCount.Remove(slotTo);
+        if (itemB != null)
+        {
+            inventory.itemsCount.Remove(itemB.id);
+        }
 
         inventory.itemsDictionary[slotTo] = itemA;
-        inventory.itemsCount[slotTo] = itemACount;
+        if (itemA.IsStackable())
+        {
+            inventory.itemsCount[itemA.id] = itemACount;
+        }
         // When the target slot was empty, the source slot stays empty after the move.
         if (itemB != null)
         {
             inventory.itemsDictionary[slotFrom] = itemB;
-            inventory.itemsCount[slotFrom] = itemBCount;
+            if (itemB.IsStackable())
+            {
+                inventory.itemsCount[itemB.id] = itemBCount;
+            }
         }
 
         UpdateInventory();

@@ -64,6 +64,7 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
 
     private int slotId = 0;
     private int compareOnGearNumber = 1;
+    private int comparedGearNumber = 1;
     private CharacterSheetManager.PlayerPosition playerPosition;
     private ClickSource clickSource;
 
@@ -288,6 +289,12 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
         if (clickSource == ClickSource.LootSelectPanel)
         {
             buttonPickUpFromLoot.SetActive(true);
+            containsSomething = true;
+        }
+
+        if (clickSource == ClickSource.CharacterSheet)
+        {
+            buttonUnequip.SetActive(true);
             containsSomething = true;
         }
 
@@ -534,11 +541,12 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
 
     /// <summary>
     /// Each click alternates between gear slot 1 and 2, so two-slot types such as rings can be
-    /// compared in turn. Equip uses the same value.
+    /// compared in turn. Equip uses the slot shown last.
     /// </summary>
     public void Compare()
     {
         GuiManager.instance.ShowComparePopups(item, compareOnGearNumber);
+        comparedGearNumber = compareOnGearNumber;
         if (compareOnGearNumber == 1)
         {
             compareOnGearNumber = 2;
@@ -589,9 +597,8 @@ public class ItemInfoPopupUi : MonoBehaviour, IPointerClickHandler
         }
 
         GameManager.instance.audioManager.UiItemPositionChange();
-        // The target slot follows the last compare toggle: slot 1 before any compare, otherwise
-        // whichever slot the next Compare would show.
-        CharacterSheetManager.SlotId slotIdFromItemType = GuiManager.instance.GetCharacterSheetSlotId(item.itemType, compareOnGearNumber);
+        // The target slot is the one compared last: slot 1 before any compare.
+        CharacterSheetManager.SlotId slotIdFromItemType = GuiManager.instance.GetCharacterSheetSlotId(item.itemType, comparedGearNumber);
 
         Item equippedItemOnSlot = GameManager.instance.characterSheetManager.GetItemAtSlot(slotIdFromItemType, playerPosition);
 

@@ -35,9 +35,8 @@ public class LargeHastePotion : BaseMagicForgeRecipe
 
     public override bool IsValid(List<ForgeInput> inputs)
     {
-        // This checks only that at least as many slots are filled as there are required ids.
-        // Unlike the other recipes, extra items beyond the five required ones still pass.
-        if (GetFilledInputsCount(inputs) < requiredItemIds.Count)
+        // Exactly as many filled slots as required ids, so extra items do not pass.
+        if (GetFilledInputsCount(inputs) != requiredItemIds.Count)
         {
             return false;
         }

@@ -386,10 +386,11 @@ public class MagicForgeManager : MonoBehaviour
             item.Reset();
         });
         var itemCount = 0;
-        // Counts how many required ids are present at all, before anything is moved.
+        // Counts how many required ids the inventory holds as often as the recipe lists them,
+        // before anything is moved.
         foreach (var _itemId in selectedRecipe.requiredItemIds)
         {
-            if (GameManager.instance.inventoryManager.inventory.IsItemInInventory(_itemId))
+            if (GameManager.instance.inventoryManager.inventory.GetItemCount(_itemId) >= selectedRecipe.requiredItemIds.FindAll(id => id == _itemId).Count)
             {
                 itemCount++;
             }

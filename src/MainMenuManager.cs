@@ -787,8 +787,8 @@ public class MainMenuManager : MonoBehaviour
 
     private bool CheckRatePanel()
     {
-        // New save is exists and stars are ranked.
-        if (File.Exists(SaveManager.GetFullSavePath() + "/savedGameV2.data"))
+        // New save is exists, passes validation (so it can be read) and stars are ranked.
+        if (File.Exists(SaveManager.GetFullSavePath() + "/savedGameV2.data") && SaveManager.IsValidSave())
         {
             SaveFile savedSaveFile =
                 JsonConvert.DeserializeObject<SaveFile>(File.ReadAllText(SaveManager.GetFullSavePath() + "/savedGameV2.data"),

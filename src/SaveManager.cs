@@ -311,12 +311,12 @@ public static class SaveManager
         }
 
 
-        // The permanent backup rotation copies only the data file; the backup 2 hash is not
-        // refreshed alongside it.
+        // The permanent backup rotation copies the hash file along with the data, as above.
         if (File.Exists(Application.persistentDataPath + "/savedGamePerV2Backup1.data")) {
             if (File.GetLastWriteTime(Application.persistentDataPath + "/savedGamePerV2Backup1.data").AddHours(1) < DateTime.Now) {
                 // time to copy current backup base into backup 2
                 File.Copy(Application.persistentDataPath + "/savedGamePerV2Backup1.data", Application.persistentDataPath + "/savedGamePerV2Backup2.data", true);
+                File.Copy(Application.persistentDataPath + "/savedGamePerV2Backup1Hash.data", Application.persistentDataPath + "/savedGamePerV2Backup2Hash.data", true);
 
                 // save on backup1
                 WriteJsonDataToFile(Application.persistentDataPath, "savedGamePerV2Backup1", savePermanent);

@@ -110,7 +110,7 @@ public class Stat {
             calculatedVitality += itemPair.Value.addVitality;
             calculatedLuck += itemPair.Value.addLuck;
 
-            calculatedDefense += itemPair.Value.addDefense + itemPair.Value.defense;
+            calculatedDefense += itemPair.Value.defense;
         }
 
         CalculateMaxValues();

@@ -211,30 +211,40 @@ public class StorageChestManager : MonoBehaviour
             itemTo = storage.itemsDictionary[slotTo];
         }
 
-        // An item without a count entry counts as one.
+        // Counts are keyed by item id, and only stackable items have one; an item without a count
+        // entry counts as one.
         int countFrom = 1;
-        if (storage.itemsCount.ContainsKey(slotFrom))
+        if (storage.itemsCount.ContainsKey(itemFrom.id))
         {
-            countFrom = storage.itemsCount[slotFrom];
+            countFrom = storage.itemsCount[itemFrom.id];
         }
         int countTo = 1;
-        if (storage.itemsCount.ContainsKey(slotTo))
+        if (itemTo != null && storage.itemsCount.ContainsKey(itemTo.id))
         {
-            countTo = storage.itemsCount[slotTo];
+            countTo = storage.itemsCount[itemTo.id];
         }
 
         // Both slots are cleared first so the writes below never collide with existing keys.
         storage.itemsDictionary.Remove(slotFrom);
-        storage.itemsCount.Remove(slotFrom);
+        storage.itemsCount.Remove(itemFrom.id);
         storage.itemsDictionary.Remove(slotTo);
-        storage.itemsCount.Remove(slotTo);
+        if (itemTo != null)
+        {
+            storage.itemsCount.Remove(itemTo.id);
+        }
 
         storage.itemsDictionary[slotTo] = itemFrom;
-        storage.itemsCount[slotTo] = countFrom;
+        if (itemFrom.IsStackable())
+        {
+            storage.itemsCount[itemFrom.id] = countFrom;
+        }
         if (itemTo != null)
         {
             storage.itemsDictionary[slotFrom] = itemTo;
-            storage.itemsCount[slotFrom] = countTo;
+            if (itemTo.IsStackable())
+            {
+                storage.itemsCount[itemTo.id] = countTo;
+            }
         }
 
         UpdateSlots();

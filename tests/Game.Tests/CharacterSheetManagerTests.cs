@@ -20,6 +20,7 @@ public class CharacterSheetManagerTests : GameTest
         var sheet = new CharacterSheetManager();
         Item sword = gm.itemManager.GetItemById(8000);
         Item boots = gm.itemManager.GetItemById(8002);
+        boots.addDefense = 3;
 
         Assert.Null(sheet.GetEquippedWeapon(Side.LEFT));
         sheet.AddItemAtSlot(Slot.WEAPON, sword, Side.LEFT);
@@ -28,7 +29,7 @@ public class CharacterSheetManagerTests : GameTest
         Assert.Null(sheet.GetEquippedWeapon(Side.RIGHT));
         Assert.Equal(sword.GetGearScore() + boots.GetGearScore(), sheet.GetGearScoreForLeft());
         Assert.Equal(0, sheet.GetGearScoreForRight());
-        Assert.Equal(gm.leftPlayerManager.stat.defense + 2 * boots.addDefense + boots.defense, gm.leftPlayerManager.stat.calculatedDefense);
+        Assert.Equal(gm.leftPlayerManager.stat.defense + boots.addDefense + boots.defense, gm.leftPlayerManager.stat.calculatedDefense);
 
         sheet.RemoveItemAtSlot(Slot.WEAPON, Side.LEFT);
         Assert.Null(sheet.GetItemAtSlot(Slot.WEAPON, Side.LEFT));

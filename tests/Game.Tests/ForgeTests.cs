@@ -114,6 +114,12 @@ public class ForgeTests : GameTest
         Assert.Same(sword, Forge(sword, Get(10008), Get(10005), Get(30021)));
         Assert.Equal(0, sword.socket1ItemId);
 
+        Assert.Null(Forge(Get(30030), Get(30030), Get(30030), Get(30030), Get(30030)));
+        forge.ResetInput();
+        Assert.Null(Forge(Get(30004), Get(30005), Get(30006), Get(30007), Get(30001), Get(30030)));
+        forge.ResetInput();
+        Assert.Equal(50002, Forge(Get(30030), Get(30030), Get(30030), Get(30030), Get(30001)).id);
+
         Forge(sword, Get(30032));
         forge.TakeSalvageResultButton();
         Assert.False(gm.inventoryManager.inventory.itemsDictionary.ContainsValue(sword));

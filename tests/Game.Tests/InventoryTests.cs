@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Side = CharacterSheetManager.PlayerPosition;
+using Slot = CharacterSheetManager.SlotId;
 
 public class InventoryTests : GameTest
 {
@@ -58,6 +59,45 @@ public class InventoryTests : GameTest
         Assert.True(inventory.GetItemAtSlotId(3).isGenerated);
         Assert.Contains("level1", gm.foundMaps);
         Assert.Contains(2, MagicForgeManager.instance.foundRecipes);
+    }
+
+    [Fact]
+    public void ThePopupEquipsIntoTheComparedSlotAndUnequipsFromTheSheet()
+    {
+        GameManager gm = Load();
+        CharacterSheetManager sheet = gm.characterSheetManager;
+        Item worn = gm.itemManager.GenerateItemForLevel(1, Item.Rarity.COMMON, Item.ItemType.RING);
+        Item ring = gm.itemManager.GenerateItemForLevel(1, Item.Rarity.RARE, Item.ItemType.RING);
+        sheet.AddItemAtSlot(Slot.RING1, worn, Side.LEFT);
+        gm.inventoryManager.AddItem(ring, false, 1, 0);
+        Inspector.Wire(GuiManager.instance.itemInfoPopupCompareLeft.AddComponent<ItemInfoPopupUi>());
+        ItemInfoPopupUi popup = GuiManager.instance.itemInfoPopupInventory.GetComponent<ItemInfoPopupUi>();
+
+        Click("Slot0");
+        Assert.True(popup.buttonCompare.activeSelf);
+        popup.Compare();
+        popup.EquipLeft();
+        Assert.Equal((ring, worn), (sheet.GetItemAtSlot(Slot.RING1, Side.LEFT), gm.inventoryManager.inventory.GetItemAtSlotId(0)));
+
+        GuiManager.instance.ShowItemInfo(ring, Vector2.zero, ItemInfoPopupUi.ClickSource.CharacterSheet, (int)Slot.RING1);
+        Assert.True(popup.buttonUnequip.activeSelf);
+        popup.Unequip();
+        Assert.Null(sheet.GetItemAtSlot(Slot.RING1, Side.LEFT));
+        Assert.Equal(1, gm.inventoryManager.inventory.GetItemCount(ring.id));
+    }
+
+    [Fact]
+    public void APanelElementShownAgainMidEntranceEndsOnItsSpot()
+    {
+        var element = new GameObject("Panel", typeof(RectTransform));
+        RectTransform rect = element.GetComponent<RectTransform>();
+        rect.anchoredPosition = new Vector2(10, 20);
+        element.AddComponent<AnimateUiElement>();
+        Engine.Step(0.1f);
+        element.SetActive(false);
+        element.SetActive(true);
+        Engine.Step(1f);
+        Assert.Equal(new Vector2(10, 20), rect.anchoredPosition);
     }
 
     private static GameManager Load()

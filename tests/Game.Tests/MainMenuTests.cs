@@ -57,6 +57,10 @@ public class MainMenuTests : GameTest
         Play("Continue", "wait 1");
         MainMenuManager menu = Object.FindObjectsOfType<MainMenuManager>()[0];
         Assert.True(menu.invalidSaveFilePanelGo.activeSelf);
+        menu.invalidSaveFilePanelGo.SetActive(false);
+        File.WriteAllText(save, json.Substring(0, json.Length / 2));
+        Play("Continue", "wait 1");
+        Assert.True(menu.invalidSaveFilePanelGo.activeSelf);
         Assert.Equal("mainMenu", SceneManager.GetActiveScene().name);
 
         File.WriteAllText(save, json);

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using Source = ItemInfoPopupUi.ClickSource;
 
@@ -28,11 +29,19 @@ public class StorageTests : GameTest
         Assert.Equal("3", chest.chestInventoryContainerTransform.GetChild(0).GetComponent<StorageChestElement>().piecesText.text);
         Assert.Equal("2/" + chest.GetNumberOfSlots(), chest.spaceAmountText.text);
 
-        GuiManager.instance.ShowItemInfo(chest.storage.GetItemAtSlotId(0), Vector2.zero, Source.StorageChest, 0);
+        Engine.Step();
+        InventoryDragElement drag = gm.inventoryManager.inventoryDragElement;
+        (drag.item, drag.slotId, drag.draggedFrom) = (chest.storage.GetItemAtSlotId(0), 0, "storageChest");
+        GameObject slot1 = chest.chestInventoryContainerTransform.GetChild(1).GetComponent<StorageChestElement>().storageChestDropzone.gameObject;
+        Engine.SendMessage(slot1, "OnDrop", new PointerEventData(EventSystem.current));
+        Assert.Equal((sword, 7004), (chest.storage.GetItemAtSlotId(0), chest.storage.GetItemAtSlotId(1).id));
+        Assert.Equal(new[] { 7004 }, chest.storage.itemsCount.Keys);
+
+        GuiManager.instance.ShowItemInfo(chest.storage.GetItemAtSlotId(1), Vector2.zero, Source.StorageChest, 1);
         Assert.True(popup.buttonGetFromStorage.activeSelf);
         popup.GetFromStorage();
         Assert.Equal(3, gm.inventoryManager.inventory.GetItemCount(7004));
-        Assert.Null(chest.storage.GetItemAtSlotId(0));
+        Assert.Null(chest.storage.GetItemAtSlotId(1));
     }
 
     [Fact]

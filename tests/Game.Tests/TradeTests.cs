@@ -46,10 +46,14 @@ public class TradeTests : GameTest
     {
         GameManager gm = World.Load("level1", () =>
         {
+            new GameObject("BlacksmithWithHammer", typeof(Animator));
+            new GameObject("BlacksmithNpc", typeof(NpcClick));
             new GameObject("LuckyChestVendorNPC", typeof(Animator));
             new GameObject("VendorNpc", typeof(NpcClick)).GetComponent<NpcClick>().npc = BaseNpc.Npc.LUCKY_CHEST_VENDOR;
             new GameObject("InventorySlot", typeof(InventoryDropzone));
         });
+        Engine.SendMessage(GameObject.Find("BlacksmithNpc"), "OnMouseDown");
+        gm.OpenNpcPanel();
         Engine.SendMessage(GameObject.Find("VendorNpc"), "OnMouseDown");
         gm.OpenNpcPanel();
 
