@@ -85,7 +85,7 @@ public class ClickAltar : MonoBehaviour
                     GameManager.instance.rightPlayerManager.activeStatusEffects.Add(statusEffect);
                     statusEffect.SetToPlayer(GameManager.instance.rightPlayerManager);
 
-                    var text = System.String.Format(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You got x mana regeneration."), 100);
+                    var text = System.String.Format(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You got x mana regeneration."), givesAmount);
 
                     FloatingTextManager.instance.ShowText(text, 2.5f);
                     GameManager.instance.AddChatLine(text);

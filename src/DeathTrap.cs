@@ -116,8 +116,9 @@ public class DeathTrap : MonoBehaviour {
             }
         }
         else {
-            // Stops future cycles and puts the trap back at its spawn position.
+            // Stops future cycles and the running one, and puts the trap back at its spawn position.
             CancelInvoke();
+            transform.DOKill();
             transform.position = startPosition;
         }
     }

@@ -121,7 +121,7 @@ public class DiggingRoomGenerator {
     /// <returns></returns>
     private void PickBestRoomLocation(VirtualMap map, VirtualRoom r) {
             
-        // Lower scores are better. This start value lets the first non-zero score become the best.
+        // Lower scores are better. This start value lets the first score become the best.
         int lastScore = 1000000;
         int currentScore;
         List<CellLocation> finalCandidates = new List<CellLocation>();
@@ -165,9 +165,8 @@ public class DiggingRoomGenerator {
                     }
                 }
 
-                // Candidates scoring exactly zero are never kept; equal scores are gathered and
-                // one is drawn at random below.
-                if (currentScore != 0) {
+                // Equal scores are gathered and one is drawn at random below.
+                if (currentScore <= lastScore) {
                     if (currentScore == lastScore) {
                         finalCandidates.Add(location);
                     }

@@ -78,15 +78,24 @@ public class Door : MonoBehaviour, IKeyLock
 
 	private void Start()
 	{
-		// The kill event is subscribed only if the list already has enemies at Start.
+		// The kill event is subscribed once the list has enemies, here or in AddEnemies, whichever
+		// comes first; removing first keeps it to one subscription.
 		if (enemiesToKillForOpen.Count > 0)
 		{
+			BaseEnemy.enemyDeadEvent -= EnemyDead;
 			BaseEnemy.enemyDeadEvent += EnemyDead;
 		}
 	}
 
+	private void OnDestroy()
+	{
+		BaseEnemy.enemyDeadEvent -= EnemyDead;
+	}
+
 	public void AddEnemies(List<BaseEnemy> _enemiesToAdd)
 	{
+		BaseEnemy.enemyDeadEvent -= EnemyDead;
+		BaseEnemy.enemyDeadEvent += EnemyDead;
 		enemiesToKillForOpen.AddRange(_enemiesToAdd);
 	}
 
@@ -151,8 +160,9 @@ public class Door : MonoBehaviour, IKeyLock
 	}
 
 	/// <summary>
-	/// Sets the open pose with no tween or sound, then marks the door opened. VERTICAL and the
-	/// procedural modes fall into the final branch, which moves local Z to -3.4.
+	/// Sets the open pose with no tween or sound, then marks the door opened. The procedural modes
+	/// move by their opening offset; VERTICAL falls into the final branch, which moves local Z to
+	/// -3.4.
 	/// </summary>
 	public void SetToOpenedState()
 	{
@@ -175,6 +185,14 @@ public class Door : MonoBehaviour, IKeyLock
 		else if (openDirection == OpenDirection.HORIZONTAL_RELATIVE_OTHER_SIDE)
 		{
 			base.transform.localEulerAngles = new Vector3(base.transform.localEulerAngles.x, -110f, base.transform.localEulerAngles.z);
+		}
+		else if (openDirection == OpenDirection.HORIZONTAL_SLIDE_PROCEDURAL)
+		{
+			base.transform.localPosition += new Vector3(2.3f, 0f, 0f);
+		}
+		else if (openDirection == OpenDirection.VERTICAL_PROCEDURAL)
+		{
+			base.transform.localPosition += new Vector3(0f, 3.5f, 0f);
 		}
 		else
 		{
@@ -293,6 +311,27 @@ public class Door : MonoBehaviour, IKeyLock
 		else if (openDirection == OpenDirection.HORIZONTAL_RELATIVE_OTHER_SIDE)
 		{
 			base.transform.DOLocalRotate(new Vector3(0f, 110f, 0f), moveTime).SetRelative().OnComplete(delegate
+			{
+				doorData.isMoving = false;
+			});
+		}
+		else if (openDirection == OpenDirection.HORIZONTAL_SLIDE_LEFT_RELATIVE)
+		{
+			base.transform.DOLocalMoveZ(2.3f, moveTime).SetRelative().OnComplete(delegate
+			{
+				doorData.isMoving = false;
+			});
+		}
+		else if (openDirection == OpenDirection.HORIZONTAL_SLIDE_PROCEDURAL)
+		{
+			base.transform.DOLocalMoveX(-2.3f, moveTime).SetRelative().OnComplete(delegate
+			{
+				doorData.isMoving = false;
+			});
+		}
+		else if (openDirection == OpenDirection.VERTICAL_PROCEDURAL)
+		{
+			base.transform.DOLocalMoveY(-3.5f, moveTime).SetRelative().OnComplete(delegate
 			{
 				doorData.isMoving = false;
 			});

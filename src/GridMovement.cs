@@ -238,7 +238,7 @@ public class GridMovement : MonoBehaviour
         }
 
         // MakeMove is a one-shot command (1 forward, -1 back, 2 left turn, -2 right turn). It is
-        // set to 0 only when a step, turn or nudge actually starts.
+        // set to 0 when a step, turn or nudge starts, or when CanMove refuses the step.
         if (MakeMove == 1 && !IsMoving && !isLookRotationInChange && !gameManager.isLevelChangingInProgress)
         {
             StartCoroutine(GoForward());
@@ -405,14 +405,15 @@ public class GridMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the swipe entry points, this toggle does not check IsMoving.
+    /// Like the swipe entry points, this toggle is refused while a step or turn runs, since the
+    /// look coroutines share their progress value with them.
     /// </summary>
     public void LookDownToggle()
     {
         if (gameManager.isGameOver)
             return;
 
-        if (isLookRotationInChange == false)
+        if (isLookRotationInChange == false && IsMoving == false)
         {
             isLookRotationInChange = true;
             if (isLookingDown == true)
@@ -463,6 +464,7 @@ public class GridMovement : MonoBehaviour
     {
         if (CanMove(-this.transform.forward) == false)
         {
+            MakeMove = 0;
             yield break;
         }
 
@@ -699,6 +701,7 @@ public class GridMovement : MonoBehaviour
     {
         if (CanMove(this.transform.forward) == false)
         {
+            MakeMove = 0;
             yield break;
         }
 
@@ -856,6 +859,7 @@ public class GridMovement : MonoBehaviour
             {
                 SetFacing(1);
             }
+            UpdateCompass();
         }
 
         // A rotate trap turns the party around. Facing shifts by 2, wrapping around, to match the

@@ -36,6 +36,11 @@ public class PrayingAltar : MonoBehaviour
         BaseEnemy.enemyDeadEvent += EnemyDead;
     }
 
+    private void OnDestroy()
+    {
+        BaseEnemy.enemyDeadEvent -= EnemyDead;
+    }
+
     public void EnemyDead(BaseEnemy _enemy)
     {
         // Without this guard, an unrelated death would pass the check below with 0 >= 0 and pay a
@@ -295,7 +300,7 @@ public class PrayingAltar : MonoBehaviour
         {
             minLevel = 1;
         }
-        enemyData.level = Random.Range(minLevel, maxLevel);
+        enemyData.level = Random.Range(minLevel, Mathf.Max(maxLevel, minLevel + 1));
         // The divisor is 15 to 24. For example, 480 max health gives 20 to 32 base damage.
         enemyData.baseDamage = GameManager.instance.leftPlayerManager.stat.maxHealthPoints / Random.Range(15, 25);
         enemyData.baseDropLevel = randomEnemyLevel;

@@ -257,7 +257,7 @@ public class ProceduralChallengeGeneratorManager : MonoBehaviour
     			enemy.gameObject.transform.rotation = miniBossPoint.transform.rotation;
 
     			//addons
-    			var addonPoints = (FindObjectsOfType(typeof(MiniBossAddonSpawnPoint)) as MiniBossAddonSpawnPoint[]).ToList();
+    			var addonPoints = (FindObjectsOfType(typeof(MiniBossAddonSpawnPoint)) as MiniBossAddonSpawnPoint[]).Where(p => p.transform.parent == miniBossPoint.transform.parent).ToList();
 
     			// Only points with atHealth of exactly 75, 50 or 25 are used.
     			enemy.activateEnemiesOnHealth75 = SpawnAddons(addonPoints.FindAll(p => p.atHealth == 75), generator);

@@ -59,13 +59,11 @@ public class PvpPlayer : MonoBehaviour
         }
         if(Input.GetKeyDown(KeyCode.RightArrow))
         {
-            // The right arrow calls TurnLeft, which rotates +90 degrees about Y, and the left
-            // arrow calls TurnRight.
-            TurnLeft();
+            TurnRight();
         }
         if(Input.GetKeyDown(KeyCode.LeftArrow))
         {
-            TurnRight();
+            TurnLeft();
         }
     }
 
@@ -74,7 +72,7 @@ public class PvpPlayer : MonoBehaviour
     /// </summary>
     void TurnRight()
     {
-        transform.Rotate(0, -90, 0);
+        transform.Rotate(0, 90, 0);
         Facing++;
         if(Facing > 3)
         {
@@ -84,7 +82,7 @@ public class PvpPlayer : MonoBehaviour
 
     void TurnLeft()
     {
-        transform.Rotate(0, 90, 0);
+        transform.Rotate(0, -90, 0);
         Facing--;
         if(Facing < 0)
         {

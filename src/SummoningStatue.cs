@@ -60,6 +60,11 @@ public class SummoningStatue : MonoBehaviour
         itemCanBeTaken.SetActive(false);
     }
 
+    private void OnDestroy()
+    {
+        BaseEnemy.enemyDeadEvent -= EnemyDead;
+    }
+
     /// <summary>
     /// Method that is getting called when player drops an item on summon statue object. 
     /// If item is correct one as defined in inspector Enemies will be summoned.

@@ -13,9 +13,11 @@ public class VirtualCellGrid : IEnumerable<VirtualCell>
     private VirtualCellArray[] grid;
 
     /// <summary>
-    /// These are not serialized; enumeration relies on them.
+    /// Serialized with the grid, because enumeration relies on them.
     /// </summary>
+    [SerializeField]
     private int size_x;
+    [SerializeField]
     private int size_y;
 
     public VirtualCellGrid(int size_x, int size_y)

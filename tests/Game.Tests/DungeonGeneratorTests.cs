@@ -28,4 +28,17 @@ public class DungeonGeneratorTests : GameTest
                                     where map.IsFloor(new CellLocation(x, y)) select new CellLocation(x, y)).ToList();
         Assert.All(floor, cell => Assert.True(map.ExistsPathBetweenLocations(floor[0], cell)));
     }
+
+    [Fact]
+    public void ForcedTransversalPlacesRoomsOnTheDugCorridors()
+    {
+        GeneratorValues.seed = 42;
+        var map = new VirtualMap(21, 15);
+        new HuntAndKillDiggingMapGeneratorAlgorithm().StartDigging(map, new CellLocation(1, 1), 50);
+
+        var rooms = new DiggingRoomGenerator();
+        rooms.SetParameters(2, 4, 2, 4, 2, 3, true, 20);
+        rooms.CreateRooms(map);
+        Assert.NotEmpty(map.rooms);
+    }
 }

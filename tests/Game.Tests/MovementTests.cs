@@ -33,6 +33,23 @@ public class MovementTests : GameTest
     }
 
     [Fact]
+    public void TheLookToggleWaitsForAStepToEndSoThePartyStaysOnTheGrid()
+    {
+        World.Load();
+        GridMovement party = GameObject.Find("PlayerPrefab").GetComponent<GridMovement>();
+
+        party.ButtonForward();
+        Engine.Run(0.1f);
+        party.LookDownToggle();
+        Engine.Run(1f);
+        Near(new Vector3(0f, 0f, 6f), party.transform.position);
+
+        party.LookDownToggle();
+        Engine.Run(1f);
+        Assert.Equal(30f, party.transform.Find("Main Camera").localEulerAngles.x, 2);
+    }
+
+    [Fact]
     public void ALocalTeleportMovesAndTurnsThePartyAndARotateTrapTurnsItAround()
     {
         World.Load();

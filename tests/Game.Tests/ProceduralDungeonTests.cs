@@ -93,6 +93,40 @@ public class ProceduralDungeonTests : GameTest
     }
 
     [Fact]
+    public void EachMiniBossGetsTheAddonsOfItsOwnTile()
+    {
+        ProceduralLevelData data = ScriptableObject.CreateInstance<ProceduralLevelData>();
+        (data.level, data.rewardMinDropLevel, data.rewardMaxDropLevel) = (1, 3, 5);
+        data.enemyDatas = new List<EnemyData> { ScriptableObject.CreateInstance<EnemyData>() };
+        data.miniBossEnemyDatas = data.enemyDatas;
+        Engine.RegisterResource("ProceduralLevelDatas/Level1", data);
+        GameManager gm = World.Load("level1", () =>
+        {
+            GameObject goblin = World.Prefab<GoblinWarrior>(typeof(NavMeshAgent), typeof(Animator));
+            goblin.GetComponent<GoblinWarrior>().patrolPoints = new Transform[0];
+            data.enemyPrefabs = data.miniBossPrefabs = new List<GameObject> { goblin };
+        });
+        gm.playerPrefab.GetComponent<GridMovement>().lightForProceduralDungeon.AddComponent<Light>();
+        Engine.RegisterScene("proceduralChallengeLevelDunGen", () =>
+        {
+            BuildPit();
+            foreach (string tile in new[] { "BossTile1", "BossTile2" })
+            {
+                var room = new GameObject(tile);
+                World.Child(room, "BossPoint", typeof(MiniBossSpawnPoint));
+                World.Child(room, "AddonPoint", typeof(MiniBossAddonSpawnPoint));
+            }
+        });
+
+        ProceduralChallengeManager.instance.StartChallenge(1);
+        Engine.Step();
+        Engine.Step();
+        BaseEnemy[] bosses = Object.FindObjectsOfType<BaseEnemy>().Where(e => e.isBoss).ToArray();
+        Assert.Equal(2, bosses.Length);
+        Assert.All(bosses, boss => Assert.Equal(boss.transform.parent, Assert.Single(boss.activateEnemiesOnHealth75).transform.parent));
+    }
+
+    [Fact]
     public void TheResetLeverAndARespawnAfterDeathRestartTheChallengeWithItsDoorsClosed()
     {
         GameManager gm = World.Load("level_challenge", BuildChallenge);

@@ -40,6 +40,35 @@ public class WorldObjectTests : GameTest
         Engine.Run(3.5f);
         Engine.SendMessage(lever.gameObject, "OnMouseDown");
         Assert.Equal((false, 0), (gate.doorData.isOpened, lever.doorLeverData.position));
+
+        Door slide = Place<Door>("PitDoor", new Vector3(6, 0, 3), d =>
+        {
+            d.openType = Door.OpenType.LEVER;
+            d.openDirection = Door.OpenDirection.HORIZONTAL_SLIDE_PROCEDURAL;
+        });
+        DoorLever pitLever = Place<DoorLever>("PitLever", new Vector3(-3, 0, 0), l => l.doorGameObject = slide.gameObject, "Lever");
+        Engine.SendMessage(pitLever.gameObject, "OnMouseDown");
+        Engine.Run(3.5f);
+        Assert.Equal(8.3f, slide.transform.localPosition.x, 3);
+        Engine.SendMessage(pitLever.gameObject, "OnMouseDown");
+        Engine.Run(3.5f);
+        Assert.Equal(6f, slide.transform.localPosition.x, 3);
+        Assert.Equal(3f, slide.transform.localPosition.z, 3);
+    }
+
+    [Fact]
+    public void ARewardDoorOpensOnceTheEnemiesAddedToItAfterItStartedAreDead()
+    {
+        World.Load();
+        Door door = Place<Door>("RewardDoorRoute1", new Vector3(0, 0, 3), d => d.openType = Door.OpenType.LEVER);
+        Engine.Step();
+        BaseEnemy first = World.Enemy<GoblinWarrior>(new Vector3(0, 0, -6), 50f);
+        BaseEnemy second = World.Enemy<GoblinWarrior>(new Vector3(6, 0, -6), 50f);
+        door.AddEnemies(new List<BaseEnemy> { first, second });
+        first.Hurt(100f, null);
+        Assert.False(door.doorData.isOpened);
+        second.Hurt(100f, null);
+        Assert.True(door.doorData.isOpened);
     }
 
     [Fact]
