@@ -434,14 +434,13 @@ public abstract class BaseEnemy : MonoBehaviour
     }
 
     /// <summary>
-    /// Random.Range(0, 100) yields 0..99, and the &lt;= test adds one extra value: 81% to hit
-    /// normally, 41% when blinded.
+    /// Random.Range(0, 100) yields 0..99: 80% to hit normally, 40% when blinded.
     /// </summary>
     public bool IsHit()
     {
         int randomNumber = Random.Range(0, 100);
 
-        if(randomNumber <= GetChanceToHit())
+        if(randomNumber < GetChanceToHit())
         {
             return true;
         }
@@ -499,8 +498,9 @@ public abstract class BaseEnemy : MonoBehaviour
 
         // Lowers drop chances for enemies well below the player's level, with the widest gap
         // checked first. Example: enemy level 9 against player 20 (9 + 10 < 20) gives
-        // dropPercentage 60 → 12 and additional 65 → 13. Bosses keep their full chances.
-        if (!isBoss) {
+        // dropPercentage 60 → 12 and additional 65 → 13. Bosses and an enemy without data (the
+        // training dummy) keep their full chances.
+        if (!isBoss && localEnemyData != null) {
             //Enemy with more than 10 level above the player level has minimum drop
             if (localEnemyData.level + 10 < GameManager.instance.leftPlayerManager.stat.level)
             {
@@ -1025,13 +1025,18 @@ public abstract class BaseEnemy : MonoBehaviour
 
     /// <summary>
     /// Each effect type is resisted on a roll of 0..100 at or below its resist value. Example: 30
-    /// resists 31 of 101 rolls. Names not listed here are never resisted.
+    /// resists 31 of 101 rolls. Names not listed here are never resisted, and an enemy without
+    /// data (the training dummy) resists nothing.
     /// </summary>
     public bool AddNegativeStatusEffect(BaseStatusEffect _statusEffect)
     {
         int randomResistNumber = Random.Range(0, 101);
 
-        if (_statusEffect.className == "Bleeding")
+        if (localEnemyData == null)
+        {
+            // No resist values to roll against.
+        }
+        else if (_statusEffect.className == "Bleeding")
         {
             if (randomResistNumber <= localEnemyData.statusResistBleeding)
             {
@@ -1543,11 +1548,10 @@ public abstract class BaseEnemy : MonoBehaviour
         //Melee Attack with chance to cast a debuff status
         if (attackType == AttackType.MELEE)
         {
-            // The roll covers 1..100 and the test is strict, so statusEffectChance 60 casts 59% of
-            // the time. The skill also needs a Skill state, at least one listed effect and no
-            // Silence.
+            // The roll covers 1..100, so statusEffectChance 60 casts 60% of the time. The skill
+            // also needs a Skill state, at least one listed effect and no Silence.
             int skillAttackRandomNumber = UnityEngine.Random.Range(1, 101);
-            if (skillAttackRandomNumber < statusEffectChance && statusEffectsToCast.Count > 0 && animator.HasState(0, Animator.StringToHash("Skill")) && !IsSilenced())
+            if (skillAttackRandomNumber <= statusEffectChance && statusEffectsToCast.Count > 0 && animator.HasState(0, Animator.StringToHash("Skill")) && !IsSilenced())
             {
                 animator.SetTrigger("Skill");
             }
@@ -1609,12 +1613,15 @@ public abstract class BaseEnemy : MonoBehaviour
 
                 if (enemy != null)
                 {
+                    // Spawn activates the enemy, whose first Awake sets its base data, so the
+                    // dungeon's data comes after it.
+                    enemy.Spawn(enemyGO.transform.position);
+
                     if (GameManager.instance.dailyDungeonManager.startedDungeon != null)
                     {
                         enemy.SetForDailyDungeon();
                     }
 
-                    enemy.Spawn(enemyGO.transform.position);
                     _activatedEnemies.Add(enemy);
                 }
             }

@@ -135,7 +135,7 @@ public class BasicMeleeAttack : Skill
 
     public bool IsHit()
     {
-        if (UnityEngine.Random.Range(0, 100) <= GetChanceToHit())
+        if (UnityEngine.Random.Range(0, 100) < GetChanceToHit())
         {
             return true;
         }

@@ -68,7 +68,7 @@ public class BlindSkill : Skill
         // A silenced caster gets a floating text and a chat line, and nothing else happens.
         if (IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(LocalizationManager.GetTranslation("Dynamic/You are silenced!", true), 1.5f);
             gameManager.AddChatLine(LocalizationManager.GetTranslation("Dynamic/You are silenced!", true));
             return;
         }

@@ -26,7 +26,7 @@ public class DetectHidden : Skill
     {
         if (this.IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }
@@ -82,8 +82,8 @@ public class DetectHidden : Skill
     private float GetBuffLength()
     {
         int abilityLevel = GetAbilityLevel();
-        // Any level other than 1, 2 or 3 falls through to 150, including level 0.
-        if (abilityLevel == 1)
+        // Level 0 gives the level 1 value; any level above 3 falls through to 150.
+        if (abilityLevel <= 1)
         {
             return 70;
         }

@@ -23,7 +23,7 @@ public class Dispel : Skill
     {
         if (this.IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }
@@ -63,9 +63,8 @@ public class Dispel : Skill
     private int GetRemoveAmountForLevel()
     {
         int abilityLevel = GetAbilityLevel();
-        // Level 0 falls into the else branch and removes 3, while the description for level 0
-        // shows "1".
-        if (abilityLevel == 1)
+        // Level 0 removes 1, as its description shows.
+        if (abilityLevel <= 1)
         {
             return 1;
         }

@@ -45,9 +45,9 @@ public class EnemyCollisionCheckV2 : MonoBehaviour {
             Debug.Log("Hit forward : " + hitForward.collider.name);
         }
 
-        // The back cast starts at the object itself with no pull-back, so anything overlapping the
-        // start box is missed.
-        hitDetectBack = Physics.BoxCast(transform.position, halfExtents, -transform.forward, out hitBack,
+        // The back cast starts 2 units in front of the object for the same reason, so it catches
+        // things right behind.
+        hitDetectBack = Physics.BoxCast(transform.position + transform.forward * 2, halfExtents, -transform.forward, out hitBack,
             Quaternion.identity, m_MaxDistance, layermask);
 
         if (hitDetectBack) {

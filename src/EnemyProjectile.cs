@@ -83,9 +83,9 @@ public class EnemyProjectile : MonoBehaviour
             Hit();
             
             gameManager.DamageAllPlayer(baseDamage);
-            // Range(1,101) returns a value from 1 to 100, so a chance of 30 gives a hit on 29 of
+            // Range(1,101) returns a value from 1 to 100, so a chance of 30 gives a hit on 30 of
             // the 100 rolls.
-            if (enemy != null && Random.Range(1,101) < enemy.statusEffectChance && !enemy.IsSilenced())
+            if (enemy != null && Random.Range(1,101) <= enemy.statusEffectChance && !enemy.IsSilenced())
                 enemy.PerformSkill();
         }
     }

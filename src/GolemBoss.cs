@@ -39,7 +39,7 @@ public class GolemBoss : BaseEnemy
 	{
 		List<Item> list = new List<Item>();
 		Item equippedWeapon = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
-		Item equippedWeapon2 = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.LEFT);
+		Item equippedWeapon2 = GameManager.instance.characterSheetManager.GetEquippedWeapon(CharacterSheetManager.PlayerPosition.RIGHT);
 		if (equippedWeapon != null)
 		{
 			list.Add(equippedWeapon);

@@ -20,12 +20,12 @@ public class HasteSkill : Skill
     }
 
     /// <summary>
-    /// Level 1 gives 20, level 2 gives 30, and any other level, including 0, gives 40.
+    /// Levels 0 and 1 give 20, level 2 gives 30, and any other level gives 40.
     /// </summary>
     private int GetDamageModifierForAbilityLevel()
     {
         int abilityLevel = GetAbilityLevel();
-        if (abilityLevel == 1)
+        if (abilityLevel <= 1)
         {
             return 20;
         }
@@ -68,7 +68,7 @@ public class HasteSkill : Skill
     {
         if (this.IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }

@@ -21,9 +21,8 @@ public class MakeThemBleed : Skill
     private float GetDamageModifierForAbilityLevel()
     {
         int abilityLevel = GetAbilityLevel();
-        // Level 0 and every level above 4 fall into the else branch and give 1.3, so the shown
-        // "90%" for level 0 does not match.
-        if (abilityLevel == 1)
+        // Level 0 gives the level 1 value, as its description shows.
+        if (abilityLevel <= 1)
         {
             return 0.9f;
         }
@@ -77,7 +76,7 @@ public class MakeThemBleed : Skill
     {
         if (this.IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }
@@ -86,10 +85,9 @@ public class MakeThemBleed : Skill
         // The damage and the bleed use separate lookups, so they can land on different enemies.
         gameManager.DealDamageToClosestEnemyInRange(GetDamage(), casterPlayerTransform, this, false);
         BaseEnemy closestEnemy = gameManager.GetClosestEnemy(casterPlayerTransform);
-        if (closestEnemy != null)
+        if (closestEnemy != null && this.GetEquippedWeapon() != null)
         {
-            // GetDamage returns 0 when no weapon is equipped, but here weapon is used without a
-            // null check.
+            // GetDamage returns 0 when no weapon is equipped, and then no bleed is applied either.
             Item weapon = this.GetEquippedWeapon();
             BaseStatusEffect statusEffect = new Bleeding();
             // Example: damageMin 13 gives a bleed amount of 2 per application.

@@ -78,7 +78,7 @@ public class SilenceSkill : Skill
         // A silenced caster gets a message and nothing else happens, so no sound plays.
         if(IsSilenced())
         {
-            FloatingTextManager.instance.ShowText("Dynamic/You are silenced!", 1.5f);
+            FloatingTextManager.instance.ShowText(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"), 1.5f);
             gameManager.AddChatLine(I2.Loc.LocalizationManager.GetTranslation("Dynamic/You are silenced!"));
             return;
         }

@@ -221,12 +221,12 @@ public abstract class Skill
     {}
 
     /// <summary>
-    /// On a failed mana check nothing else here runs: no casting sound, and casterPlayerTransform
-    /// keeps its earlier value.
+    /// On a failed mana check nothing else here runs and false is returned: no casting sound, and
+    /// casterPlayerTransform keeps its earlier value.
     /// </summary>
-    public void Prepare(string playerPosition)
+    public bool Prepare(string playerPosition)
     {
-        if (!CheckManaRequirement(playerPosition)) return;
+        if (!CheckManaRequirement(playerPosition)) return false;
         if (castTime > 0)
         {
             gameManager.audioManager.PlayerCastingSkill(playerPosition);   
@@ -240,6 +240,7 @@ public abstract class Skill
         {
             this.casterPlayerTransform = gameManager.rightPlayer.transform;
         }
+        return true;
     }
 
     /// <summary>
@@ -261,7 +262,8 @@ public abstract class Skill
     
     /// <summary>
     /// Clears the caster's isCasting flag before anything else, then posts the used-ability line
-    /// and calls DoRun.
+    /// and calls DoRun. An instant skill without the mana for it stops after Prepare; a cast skill
+    /// paid when its cast began.
     /// </summary>
     public void Run(string playerPosition)
     {
@@ -274,7 +276,7 @@ public abstract class Skill
         {
             gameManager.rightPlayerManager.isCasting = false;
         }
-        Prepare(playerPosition);
+        if (!Prepare(playerPosition) && castTime == 0) return;
         gameManager.AddChatLine(string.Format(LocalizationManager.GetTranslation("Dynamic/Used x ability", true), name));
         // Only instant skills (castTime 0) spend mana here.
         if (castTime == 0)

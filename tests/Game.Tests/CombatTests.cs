@@ -103,6 +103,34 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void ATrainingDummyWithoutDataStartsAndTakesAStatusEffect()
+    {
+        World.Load();
+        TrainingDummy dummy = World.Enemy<TrainingDummy>(new Vector3(0f, 0f, 3f), 100f);
+        dummy.enemyData = dummy.localEnemyData = null;
+
+        Engine.Step();
+        Assert.True(dummy.AddNegativeStatusEffect(new Blind()));
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
+    public void TheGolemBossesScaleTheirHealthToTheStrongestWeaponOfEitherHero()
+    {
+        GameManager gm = World.Load();
+        World.Equip(gm, CharacterSheetManager.PlayerPosition.LEFT);
+        Item sword = gm.itemManager.GetItemById(8000);
+        sword.damageMax = 40;
+        gm.characterSheetManager.AddItemAtSlot(CharacterSheetManager.SlotId.WEAPON, sword, CharacterSheetManager.PlayerPosition.RIGHT);
+        GolemBoss golem = World.Enemy<GolemBoss>(new Vector3(0f, 0f, 30f), 100f);
+        GolemBossWater water = World.Enemy<GolemBossWater>(new Vector3(6f, 0f, 30f), 100f);
+
+        Engine.Step();
+        Assert.Equal(2000f, golem.localEnemyData.baseHp);
+        Assert.Equal(2400f, water.localEnemyData.baseHp);
+    }
+
+    [Fact]
     public void WhenBothHeroesFallTheGameEndsAndRespawningAtTheBlacksmithCostsXpAndGold()
     {
         GameManager gm = World.Load("level1", () =>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Unity.Notifications.Android;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -75,6 +76,27 @@ public class DailyDungeonTests : GameTest
         Assert.Empty(AndroidNotificationCenter.Scheduled);
         reminders.settingsDropdown.value = 1;
         Assert.Single(AndroidNotificationCenter.Scheduled);
+    }
+
+    [Fact]
+    public void AnEnemyWokenByAKillInAStartedDungeonKeepsTheDungeonsData()
+    {
+        GameManager gm = World.Load("level1", () => new GameObject("SpawnParticlePool"));
+        DailyDungeonManager dungeons = gm.dailyDungeonManager;
+        dungeons.startedDungeon = dungeons.GetById(1);
+        GoblinWarrior goblin = World.Enemy<GoblinWarrior>(new Vector3(0f, 0f, 3f), 100f);
+        var sleeper = new GameObject("GoblinWarrior") { tag = "enemy" };
+        sleeper.SetActive(false);
+        sleeper.AddComponent<NavMeshAgent>();
+        sleeper.AddComponent<Animator>();
+        GoblinWarrior woken = sleeper.AddComponent<GoblinWarrior>();
+        woken.enemyData = ScriptableObject.CreateInstance<EnemyData>();
+        woken.patrolPoints = new Transform[0];
+        goblin.activateEnemiesOnDie.Add(sleeper);
+
+        goblin.Hurt(1000f, null, false);
+        Assert.True(sleeper.activeSelf);
+        Assert.Same(dungeons.GetStartedDungeonEnemyData(), woken.localEnemyData);
     }
 
     private static DailyDungeonTabElementUi Row(int id)

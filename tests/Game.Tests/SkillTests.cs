@@ -146,6 +146,44 @@ public class SkillTests : GameTest
     }
 
     [Fact]
+    public void AnInstantSkillRunWithoutItsManaDoesNothing()
+    {
+        GameManager gm = World.Load();
+        Skill haste = gm.skillManager.GetSkillById(21);
+        Stat stat = gm.leftPlayerManager.stat;
+        stat.manaPoints = 10f;
+
+        haste.Run("left");
+        Assert.Equal(10f, stat.manaPoints);
+        Assert.Empty(gm.leftPlayerManager.activeStatusEffects);
+
+        stat.manaPoints = 30f;
+        haste.Run("left");
+        Assert.Equal(7f, stat.manaPoints, 2);
+        Assert.Equal(20f, Assert.Single(gm.leftPlayerManager.activeStatusEffects).remainingTime);
+    }
+
+    [Fact]
+    public void MakeThemBleedHitsForItsLevelShareAndSparesTheBleedWhenTheWeaponLeavesMidCast()
+    {
+        GameManager gm = World.Load();
+        AttackButton first = SkillBar.Put(gm, 3, 10);
+        AttackButton second = SkillBar.Put(gm, 4, 10);
+        GoblinWarrior goblin = World.Enemy<GoblinWarrior>(new Vector3(0f, 0f, 3f), 100f);
+        goblin.localEnemyData.statusResistBleeding = 100f;
+        Engine.Step();
+
+        first.Attack();
+        Engine.Run(1.1f);
+        Assert.Equal(100f - (8 * 0.9f + 82 * 0.06f), goblin.healthPoints, 2);
+
+        second.Attack();
+        gm.characterSheetManager.RemoveItemAtSlot(CharacterSheetManager.SlotId.WEAPON, Side.LEFT);
+        Engine.Run(1.1f);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
     public void AbilityPointsLearnAndUpgradeASkillThatThenMovesAlongTheActionBar()
     {
         GameManager gm = World.Load();
